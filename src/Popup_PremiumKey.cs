@@ -21,6 +21,7 @@ public class Popup_PremiumKey : Popup
     
     private int							m_softCurrencyPremium		= 0;
     private int							m_hardCurrencyPremium		= 0;
+    private System.Action<BillingResult>	m_onProductPurchased;
 
     public static EventDelegate OnPremiumKeyPurchasedEvent;
 
@@ -114,14 +115,15 @@ public class Popup_PremiumKey : Popup
         m_softCurrencyLabel.text = m_softCurrencyPremium.ToString();
         m_hardCurrencyLabel.text = m_hardCurrencyPremium.ToString();
         m_premiumKeyPrice.text = PremiumKeyPrice;
-        AndroidInAppPurchaseManager.ActionProductPurchased += OnPremiumKeyPurchased;
+        m_onProductPurchased = result => OnPremiumKeyPurchased(result);
+        AndroidInAppPurchaseManager.ActionProductPurchased += m_onProductPurchased;
 
     }
 
     public override void OnDisable()
     {
         base.OnDisable();
-        AndroidInAppPurchaseManager.ActionProductPurchased -= OnPremiumKeyPurchased;
+        AndroidInAppPurchaseManager.ActionProductPurchased -= m_onProductPurchased;
 
     }
 
@@ -170,7 +172,7 @@ public class Popup_PremiumKey : Popup
             playerData.AddCurrency(ECurrencyType.HardCurrency, m_hardCurrencyPremium);
             gameData.SaveGame();
 
-            GameSceneManager.GetInstance().ClosePopup(DisplayPurchaseConfirmation);
+            GameSceneManager.GetInstance().ClosePopup(() => DisplayPurchaseConfirmation());
 
             if(OnPremiumKeyPurchasedEvent != null)
             {
@@ -187,7 +189,7 @@ public class Popup_PremiumKey : Popup
         Popup_Base.Title = SGLocalisation.GetLocalisedString("POPUP_PREMIUM_KEY_PURCHASED_TITLE");
         Popup_Base.Message = SGLocalisation.GetLocalisedString("POPUP_PREMIUM_KEY_PURCHASED_MESSAGE");
         Popup_Base.SingleButton = true;
-        Popup_Base.OnClickPositive = UpdateCurrency;
+        Popup_Base.OnClickPositive = () => UpdateCurrency();
         GameSceneManager.GetInstance().ShowPopup("Popup_Simple");
     }
 

@@ -406,7 +406,7 @@ public class Popup_Rewards : Popup
 				RENNOTIA.Debugging.Debug.Log("Popup_Rewards:OnFBInviteRequestCompleteAction request failed");
 			}
 
-            SPFacebook.OnAppRequestCompleteAction -= new Action<FB_AppRequestResult>(this.OnFBInviteRequestCompleteAction);
+            SPFacebook.OnAppRequestCompleteAction -= new Action<FB_AppRequestResult>(r => this.OnFBInviteRequestCompleteAction(r));
 		}
 		else if (isDebug == true)
 		{

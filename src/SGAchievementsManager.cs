@@ -51,7 +51,7 @@ public class SGAchievementsManager : MonoBehaviour
 			}
 			
 			// determine achievement type
-			if(m_achievements[i].GetAchievementType() == SGAchievementDefinition.AchievementType.Counter)
+			if(m_achievements[i].GetAchievementType() == SGAchievementDefinition.AchievementType.Count)
 			{
 				SGAchievementCounter counter = new SGAchievementCounter(m_achievements[i]);
 				// Add throws on a duplicate ID, which stops the build of every later achievement.

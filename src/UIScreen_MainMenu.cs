@@ -244,7 +244,7 @@ public class UIScreen_MainMenu : UIScreen
 	{
 		// These static hooks are shared by every Popup_Base, so they must be set before the popup
 		// is shown.
-		Popup_Base.OnClickNegative = ShowButtons;
+		Popup_Base.OnClickNegative = () => ShowButtons();
 		Popup_Base.OnClickPositive = PlayGame;
 		SGSceneManager.GetInstance().ShowPopup("Popup_CreateNewProfile");
 	}

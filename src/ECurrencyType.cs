@@ -1,0 +1,8 @@
+/// <summary>
+/// The two currencies of the game: soft (gold) and hard (gems).
+/// </summary>
+public enum ECurrencyType
+{
+    SoftCurrency,
+    HardCurrency
+}

@@ -1,0 +1,14 @@
+// Stand-in for NGUI's UIButton: its click callbacks and whether it takes clicks.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	public bool isEnabled
+	{
+		get { return enabled; }
+		set { enabled = value; }
+	}
+}
