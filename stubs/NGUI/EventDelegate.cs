@@ -21,14 +21,6 @@ public class EventDelegate
 	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
 
-	public MonoBehaviour target { get { return mTarget; } }
-	public string methodName { get { return mMethodName; } }
-
-	public bool isValid
-	{
-		get { return mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-	}
-
 	public bool Execute()
 	{
 		if (mCallback != null)
@@ -83,15 +75,6 @@ public class EventDelegate
 		}
 	}
 
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list != null)
-			foreach (EventDelegate del in list)
-				if (del != null && del.isValid)
-					return true;
-		return false;
-	}
-
 	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
 	{
 		EventDelegate del = new EventDelegate(callback);
@@ -126,19 +109,6 @@ public class EventDelegate
 		return del;
 	}
 
-	public static void Add(List<EventDelegate> list, EventDelegate del)
-	{
-		Add(list, del, del != null && del.oneShot);
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate del, bool oneShot)
-	{
-		if (list == null || del == null || list.Contains(del))
-			return;
-		del.oneShot = oneShot;
-		list.Add(del);
-	}
-
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
 		if (list == null)
@@ -153,10 +123,5 @@ public class EventDelegate
 			}
 		}
 		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate del)
-	{
-		return list != null && list.Remove(del);
 	}
 }

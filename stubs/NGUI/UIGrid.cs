@@ -39,8 +39,8 @@ public class UIGrid : MonoBehaviour
 		{
 			Vector3 pos = child.localPosition;
 			child.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, -cellHeight * y, pos.z)
-				: new Vector3(cellWidth * y, -cellHeight * x, pos.z);
+				? new Vector3(cellWidth * x, 0f - cellHeight * y, pos.z)
+				: new Vector3(cellWidth * y, 0f - cellHeight * x, pos.z);
 			if (++x >= maxPerLine && maxPerLine > 0)
 			{
 				x = 0;

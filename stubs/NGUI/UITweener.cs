@@ -28,8 +28,6 @@ public abstract class UITweener : MonoBehaviour
 		set { mFactor = Mathf.Clamp01(value); }
 	}
 
-	public float direction { get { return mDirection; } }
-
 	protected virtual void Start()
 	{
 	}
@@ -125,11 +123,6 @@ public abstract class UITweener : MonoBehaviour
 		Play(true);
 	}
 
-	public void PlayReverse()
-	{
-		Play(false);
-	}
-
 	public void Play(bool forward)
 	{
 		mDirection = forward ? 1f : -1f;
@@ -152,11 +145,6 @@ public abstract class UITweener : MonoBehaviour
 	public void SetOnFinished(EventDelegate del)
 	{
 		EventDelegate.Set(onFinished, del);
-	}
-
-	public void AddOnFinished(EventDelegate del)
-	{
-		EventDelegate.Add(onFinished, del);
 	}
 
 	public virtual void SetStartToCurrentValue()

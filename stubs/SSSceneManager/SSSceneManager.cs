@@ -226,28 +226,22 @@ public class SSSceneManager : MonoBehaviour
     }
 
     // Destroys every loaded scene that is hidden, except the ones named.
-    public void DestroyInactiveScenes(params string[] keepSceneNames)
+    public void DestroyInactiveScenes(params string[] sceneNames)
     {
-        List<string> keep = new List<string>(keepSceneNames ?? new string[0]);
-        m_destroyedRoots.RemoveAll(go => go == null);
-
-        foreach (KeyValuePair<string, GameObject> scene in new List<KeyValuePair<string, GameObject>>(m_scenes))
+        foreach (string sceneName in sceneNames)
         {
-            GameObject root = scene.Value;
-            if (root == null)
-            {
-                m_scenes.Remove(scene.Key);
-                continue;
-            }
-
-            if (root.activeSelf || keep.Contains(scene.Key) || IsWanted(scene.Key) || IsInside(transform, root.transform))
+            GameObject root;
+            if (!m_scenes.TryGetValue(sceneName, out root) || (root != null && (root.activeSelf || IsWanted(sceneName))))
             {
                 continue;
             }
 
-            m_scenes.Remove(scene.Key);
-            m_destroyedRoots.Add(root);
-            Destroy(root);
+            m_scenes.Remove(sceneName);
+            if (root != null)
+            {
+                m_destroyedRoots.Add(root);
+                Destroy(root);
+            }
         }
     }
 

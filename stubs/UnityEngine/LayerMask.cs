@@ -14,6 +14,7 @@ namespace UnityEngine
 		// Gives a name the first free user layer (8 and up) unless it already has one.
 		public static int RegisterLayer(string name)
 		{
+			if (string.IsNullOrEmpty(name)) return -1;
 			int l = NameToLayer(name);
 			if (l >= 0) return l;
 			for (int i = 8; i < 32; i++)
@@ -27,6 +28,7 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int i) { return new LayerMask { m_mask = i }; }
 		public static int NameToLayer(string name)
 		{
+			if (string.IsNullOrEmpty(name)) return -1;
 			for (int i = 0; i < 32; i++) if (s_names[i] == name) return i;
 			return -1;
 		}

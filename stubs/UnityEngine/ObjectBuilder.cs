@@ -100,7 +100,7 @@ namespace UnityEngine
 		internal static Object BuildAssetNamed(JObject json, string defaultName, string path)
 		{
 			Ctx ctx = new Ctx();
-			Object asset = BuildUnityObject(json, typeof(ScriptableObject), path, ctx);
+			Object asset = BuildUnityObject(json, typeof(Object), path, ctx);
 			if (asset == null)
 				return null;
 			if (json["name"] == null && defaultName != null)
@@ -638,7 +638,7 @@ namespace UnityEngine
 		{
 			return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t != typeof(string)
 				&& !typeof(Delegate).IsAssignableFrom(t)
-				&& ((t.Attributes & TypeAttributes.Serializable) != 0 || t.IsDefined(typeof(Newtonsoft.Json.JsonObjectAttribute), true));
+				&& (t.IsDefined(typeof(SerializableAttribute), false) || t.IsDefined(typeof(Newtonsoft.Json.JsonObjectAttribute), true));
 		}
 
 		// Fills null serialized fields: strings "", empty arrays and lists, new [Serializable] objects, and blank Unity objects.
