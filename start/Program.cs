@@ -57,21 +57,14 @@ public static class Program
 	// Runs one typed command and returns the line that tells what it did.
 	public static string Execute(string line)
 	{
-		int errors = EngineHost.Exceptions.Count;
-		string result;
 		try
 		{
-			result = Run(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+			return Run(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 		}
 		catch (Exception e)
 		{
-			result = "error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message;
+			return "error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message;
 		}
-		for (int i = errors; i < EngineHost.Exceptions.Count; i++)
-		{
-			result += Environment.NewLine + "exception: " + EngineHost.Exceptions[i].GetType().Name + ": " + EngineHost.Exceptions[i].Message;
-		}
-		return result;
 	}
 
 	private static string Run(string[] words)
