@@ -400,9 +400,8 @@ public class GameData : MonoBehaviour
 		m_levelResultData.Clear();
 		
 		CreateDefault();
-		SaveGame();
-
 		m_isGameSaveLoaded = true;
+		SaveGame();
 	}
 	
 	public void DeleteProfile(GameDataProfile profile)

@@ -11,4 +11,11 @@ public class UIButton : MonoBehaviour
 		get { return enabled; }
 		set { enabled = value; }
 	}
+
+	// The click that NGUI's camera sends to the button under a tap: runs onClick while enabled.
+	public void OnClick()
+	{
+		if (enabled)
+			EventDelegate.Execute(onClick);
+	}
 }

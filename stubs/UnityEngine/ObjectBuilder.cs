@@ -30,6 +30,10 @@ namespace UnityEngine
 			public readonly List<ScriptableObject> NewAssets = new List<ScriptableObject>();
 		}
 
+		// Fields written as an explicit JSON null: left null, never filled with a placeholder.
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, HashSet<FieldInfo>> s_explicitNulls =
+			new System.Runtime.CompilerServices.ConditionalWeakTable<object, HashSet<FieldInfo>>();
+
 		public static Object Build(JToken json, string basePathForNames = null)
 		{
 			JObject o = json as JObject;
@@ -277,6 +281,8 @@ namespace UnityEngine
 				FieldInfo f = m as FieldInfo;
 				PropertyInfo pi = m as PropertyInfo;
 				Type mt = f != null ? f.FieldType : pi.PropertyType;
+				if (f != null && p.Value.Type == JTokenType.Null)
+					s_explicitNulls.GetOrCreateValue(target).Add(f);
 				Action<object> set = v =>
 				{
 					try
@@ -667,7 +673,9 @@ namespace UnityEngine
 							FillReferences(v, anchor, depth + 1);
 						continue;
 					}
-					if (ft.IsAbstract || ft.IsInterface || typeof(Delegate).IsAssignableFrom(ft))
+					HashSet<FieldInfo> nulls;
+					if (ft.IsAbstract || ft.IsInterface || typeof(Delegate).IsAssignableFrom(ft)
+						|| (s_explicitNulls.TryGetValue(target, out nulls) && nulls.Contains(f)))
 						continue;
 					object fill = null;
 					if (ft == typeof(string))
