@@ -131,9 +131,9 @@ public class SGSceneManager : SSSceneManager
 			ChangeLayer(ELayerMask.UI);
 		}
 
-		Close(isImmediate, callback);
-
 		m_isPopUpAboutToOpen = false;
+
+		Close(isImmediate, callback);
 	}
 	#endregion
 	
@@ -157,9 +157,9 @@ public class SGSceneManager : SSSceneManager
 			ChangeLayer(ELayerMask.UI);
 		}
 
-		Close(false, callback);
-
 		m_isPopUpAboutToOpen = false;
+
+		Close(false, callback);
 	}
 	#endregion
 	

@@ -267,11 +267,12 @@ public class TutorialManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A tutorial whose object was destroyed or hid itself without completing is no longer active.
+    /// A tutorial whose object was destroyed or hidden (its screen too) without completing is no
+    /// longer active.
     /// </summary>
     public bool IsTutorialActive()
     {
-        if (m_currentSequence != null && (m_currentTutorial == null || !m_currentTutorial.gameObject.activeSelf))
+        if (m_currentSequence != null && (m_currentTutorial == null || !m_currentTutorial.gameObject.activeInHierarchy))
         {
             m_currentSequence = null;
             m_currentTutorial = null;

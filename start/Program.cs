@@ -94,9 +94,13 @@ public static class Program
 		}
 	}
 
+	// NAME, or NAME[k] for the k-th active object of that name (copies of one template share a name).
 	private static GameObject Find(string name)
 	{
-		GameObject go = GameObject.Find(name);
+		int bracket = name.EndsWith("]") ? name.LastIndexOf('[') : -1;
+		GameObject go = bracket < 0 ? GameObject.Find(name) : EngineHost.AllGameObjects
+			.Where(o => o.activeInHierarchy && o.name == name.Substring(0, bracket))
+			.ElementAtOrDefault(int.Parse(name.Substring(bracket + 1, name.Length - bracket - 2)));
 		if (go == null)
 		{
 			throw new ArgumentException("no active object named " + name);
@@ -181,7 +185,7 @@ public static class Program
 			Camera camera = Camera.main;
 			foreach (Camera other in UnityEngine.Object.FindObjectsOfType<Camera>())
 			{
-				if ((other.cullingMask & (1 << go.layer)) != 0 && other.enabled)
+				if ((camera == null || (camera.cullingMask & (1 << go.layer)) == 0) && (other.cullingMask & (1 << go.layer)) != 0 && other.enabled)
 				{
 					camera = other;
 					break;

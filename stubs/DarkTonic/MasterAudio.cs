@@ -56,13 +56,13 @@ public class MasterAudio : MonoBehaviour
 	public static float MasterVolumeLevel
 	{
 		get { return s_masterVolumeLevel; }
-		set { s_masterVolumeLevel = Mathf.Clamp01(value); }
+		set { SetState(ref s_masterVolumeLevel, Mathf.Clamp01(value), IsPlaylistMuted); }
 	}
 
 	public static float PlaylistMasterVolume
 	{
 		get { return s_playlistMasterVolume; }
-		set { s_playlistMasterVolume = Mathf.Clamp01(value); }
+		set { SetState(ref s_playlistMasterVolume, Mathf.Clamp01(value), IsPlaylistMuted); }
 	}
 
 	public static void PlaySound(string soundGroupName)
@@ -77,12 +77,23 @@ public class MasterAudio : MonoBehaviour
 
 	public static void MutePlaylist()
 	{
-		IsPlaylistMuted = true;
+		SetState(ref s_playlistMasterVolume, s_playlistMasterVolume, true);
 	}
 
 	public static void UnmutePlaylist()
 	{
-		IsPlaylistMuted = false;
+		SetState(ref s_playlistMasterVolume, s_playlistMasterVolume, false);
+	}
+
+	// Prints the audio state when a change makes it differ.
+	private static void SetState(ref float volume, float value, bool isPlaylistMuted)
+	{
+		if (volume == value && IsPlaylistMuted == isPlaylistMuted)
+			return;
+		volume = value;
+		IsPlaylistMuted = isPlaylistMuted;
+		System.Console.WriteLine("[MasterAudio] playlist volume " + s_playlistMasterVolume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)
+			+ (IsPlaylistMuted ? " muted" : "") + ", master volume " + s_masterVolumeLevel.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public static void StartPlaylist(string playlistName)

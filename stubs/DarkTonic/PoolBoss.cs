@@ -30,6 +30,12 @@ public static class PoolBoss
 		GameObject clone = (GameObject)Object.Instantiate(transToSpawn.gameObject, position, rotation);
 		clone.name = transToSpawn.name;
 		item = clone.transform;
+		// New items are kept under the scene's PoolBoss object when there is one, and go with its scene.
+		GameObject poolObject = GameObject.Find("PoolBoss");
+		if (poolObject != null)
+		{
+			item.parent = poolObject.transform;
+		}
 		s_prefabOf[item] = transToSpawn;
 		if (!clone.activeSelf)
 		{

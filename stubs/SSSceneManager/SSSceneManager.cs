@@ -102,7 +102,7 @@ public class SSSceneManager : MonoBehaviour
         }
     }
 
-    // Sets the current screen again with new data; it is not shown again.
+    // Reloads the current screen: its objects are destroyed and built anew from its scene, then set and shown with the new data.
     public void Reset(object data = null, SSCallBackDelegate onActive = null, SSCallBackDelegate onDeactive = null)
     {
         GameObject root = m_currentScreenName == null ? null : GetScene(m_currentScreenName);
@@ -111,18 +111,13 @@ public class SSSceneManager : MonoBehaviour
             return;
         }
 
-        root.SetActive(true);
-        SSController ctrl = root.GetComponent<SSController>();
-        if (ctrl != null)
-        {
-            ctrl.OnActive = onActive;
-            ctrl.OnDeactive = onDeactive;
-            ctrl.OnSet(data);
-            if (ctrl.OnActive != null)
-            {
-                ctrl.OnActive(ctrl);
-            }
-        }
+        string sceneName = m_currentScreenName;
+        HideScene(sceneName);
+        m_CurrentStackScreen.Remove(sceneName);
+        m_scenes.Remove(sceneName);
+        m_destroyedRoots.Add(root);
+        Destroy(root);
+        ShowScreen(sceneName, data, onActive, onDeactive);
     }
 
     // Opens a popup or dialog on top of the open ones, once its scene is loaded.
