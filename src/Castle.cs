@@ -173,19 +173,19 @@ public class Castle : MonoBehaviour
         }
         
         //destruction state
-        if ((currentHealth <= 5) && m_currentCastleLevel.GetCurrentPhase() != 3)
+        if ((currentHealth <= 5) && m_currentCastleLevel.GetCurrentPhase() < 4)
         {
             m_currentCastleLevel.SetDestrutionPhase(4);
         }
-        else if(currentHealth <= 25 && m_currentCastleLevel.GetCurrentPhase() != 2)
+        else if(currentHealth <= 25 && m_currentCastleLevel.GetCurrentPhase() < 3)
         {
             m_currentCastleLevel.SetDestrutionPhase(3);
         }
-        else if(currentHealth <= 50 && m_currentCastleLevel.GetCurrentPhase() != 1)
+        else if(currentHealth <= 50 && m_currentCastleLevel.GetCurrentPhase() < 2)
         {
             m_currentCastleLevel.SetDestrutionPhase(2);
         }
-        else if(currentHealth <= 75 && m_currentCastleLevel.GetCurrentPhase() != 0)
+        else if(currentHealth <= 75 && m_currentCastleLevel.GetCurrentPhase() < 1)
         {
 
             m_currentCastleLevel.SetDestrutionPhase(1);

@@ -309,6 +309,9 @@ namespace UnityEngine
 				}
 				if (value != Deferred)
 					set(value);
+				// A property setter may copy the array before its "#name" entries are resolved: set it again after them.
+				if (pi != null && value is Object[])
+					ctx.Fixups.Add(() => set(value));
 			}
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,30 +9,15 @@ public class ServicesTests
 	static string BootInProcess()
 	{
 		string path = StartProcess.NewDataPath();
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
-		ResetStatics();
-		UIScreen.SetTopBar(null);
-		Player.SetHealthBoost(0);
-		Program.Boot();
+		Restart(path);
 		return path;
-	}
-
-	// Game statics outlive EngineHost.Reset: a new start begins from their first values.
-	static void ResetStatics()
-	{
-		typeof(SGScene).GetField("s_globalLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		typeof(GameScene_WorldMap).GetField("s_isWorldHUDShown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		foreach (FieldInfo field in typeof(UIScreen_Loading).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-		{
-			field.SetValue(null, field.Name == "s_isShowTip" ? (object)true : field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-		}
 	}
 
 	// The same player's next start in this process.
 	static void Restart(string path)
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
-		ResetStatics();
+		GameStatics.Reset();
 		Program.Boot();
 	}
 
@@ -52,8 +36,7 @@ public class ServicesTests
 
 	static void NewPlayer()
 	{
-		Do("wait 6", "click UIScreen_MainMenu OnPressedPlay", "wait 1", "set Popup_CreateNewProfile m_input Robin",
-			"click Popup_CreateNewProfile CreateNewProfile", "click Popup_CreateNewProfile PressPositiveButton", "wait 4");
+		Do("wait 6", "click UIScreen_MainMenu OnPressedPlay", "wait 1", "click Popup_CreateNewProfilePositive OnClick", "wait 8");
 	}
 
 	static int Currency(ECurrencyType type)
@@ -254,25 +237,27 @@ public class ServicesTests
 		BootInProcess();
 		NewPlayer();
 		GameData.GetInstance().GetLevelData().UnlockLevel("S1F3_2A", 1);
-		string lost = LoseLevel("play S1F3_2A");
+		string lost = LoseLevel("play S1F1");
 		Assert.Contains("LR_RestartButton", lost);
 		Assert.DoesNotContain("LR_VideoAdButton", lost);
 
 		Supersonic.SetAdsAvailableForTests(true);
-		string offer = LoseLevel("click Popup_LevelResults RestartGame");
+		string offer = LoseLevel("click LR_RestartButton OnClick");
 		Assert.Contains("\"Watch a video for a blessing\"", offer);
 		Do("click Popup_LevelResults WatchRewardedVideo", "wait 1", "click Popup_Simple PressPositiveButton", "wait 1");
 		Assert.DoesNotContain("LR_VideoAdButton", Do("show Popup_LevelResults"));
 		Assert.Contains("extra health in the next battle", Do("show Popup_Simple"));
 	}
 
-	// The start's loading screen does not yet end a battle's loading, so the battle is started by its own call.
-	static string LoseLevel(string command)
+	// The loading screen waits for a touch; the player shoots no one and loses.
+	static string LoseLevel(params string[] commands)
 	{
-		Do(command, "wait 10");
-		Game.GetInstance().OnGameStarted();
-		Do("wait 1");
-		Game.GetInstance().OnGameEnd(false);
-		return Do("wait 5", "click Popup_LevelResults SkipStats", "show Popup_LevelResults");
+		Do(commands);
+		Do("wait 5", "click UIScreen_Loading OnClickScreen", "wait 2");
+		while (GameObject.Find("Popup_Dialog") != null)
+		{
+			Do("click Popup_Dialog OnClick", "wait 1");
+		}
+		return Do("wait 45", "click Popup_LevelResults SkipStats", "show Popup_LevelResults");
 	}
 }

@@ -11,10 +11,12 @@ public class UtilitiesTests
 	// A one-triangle mesh drawn with a material given as an inline asset or a "#name" reference.
 	static JObject Part(string name, float x, float y, float z, JToken material)
 	{
-		return JObject.Parse("{'name':'" + name + "','position':[" + x + "," + y + "," + z + "],'components':["
-			+ "{'type':'MeshFilter','sharedMesh':{'type':'Mesh','vertices':[[0,0,0],[1,0,0],[0,1,0]],'triangles':[0,1,2]}},"
-			+ "{'type':'MeshRenderer','m_materials':[]}]}")
-			.Also(o => o["components"][1]["m_materials"] = new JArray(material));
+		JObject part = JObject.Parse("{'components':[{'type':'MeshFilter','sharedMesh':{'type':'Mesh',"
+			+ "'vertices':[[0,0,0],[1,0,0],[0,1,0]],'triangles':[0,1,2]}},{'type':'MeshRenderer'}]}");
+		part["name"] = name;
+		part["position"] = new JArray(x, y, z);
+		part["components"][1]["sharedMaterials"] = new JArray(material);
+		return part;
 	}
 
 	static JObject Mat(string name)
@@ -162,12 +164,15 @@ public class UtilitiesTests
 
 		Assert.Empty(EngineHost.Exceptions);
 		AssertNear(Vector3.zero, rocks.transform.position);
-		Assert.Equal(expected, WorldTriangle(r1).Concat(WorldTriangle(r2)).ToArray());
+		Vector3[] after = WorldTriangle(r1).Concat(WorldTriangle(r2)).ToArray();
 		Mesh m = rocks.GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(6, m.vertexCount);
 		Assert.Equal(6, m.triangles.Length);
 		for (int i = 0; i < 6; i++)
+		{
+			AssertNear(expected[i], after[i]);
 			AssertNear(expected[i], rocks.transform.TransformPoint(m.vertices[i]));
+		}
 		Assert.False(r1.GetComponent<Renderer>().enabled);
 		Assert.False(r2.GetComponent<Renderer>().enabled);
 		Assert.Equal("Rock", rocks.GetComponent<Renderer>().sharedMaterial.name);
@@ -186,7 +191,9 @@ public class UtilitiesTests
 		JObject castle = JObject.Parse(@"{'name':'Castle','position':[0,0,1],'components':[{'type':'Castle','m_player':'#Player',
 			'm_castleLevels':['#Wall1','#Wall2','#Wall3','#Wall4','#Wall5']},
 			{'type':'RENNOTIA.CombineMeshes.CombineChildren','m_executeOnStart':false}]}");
-		castle["children"] = new JArray(Part("Wall1", 0, 0, 3, "#WallStone").Also(o => ((JArray)o["components"]).Add(new JObject { ["type"] = "CastleLevel" })),
+		JObject wall1Json = Part("Wall1", 0, 0, 3, "#WallStone");
+		((JArray)wall1Json["components"]).Add(new JObject { ["type"] = "CastleLevel" });
+		castle["children"] = new JArray(wall1Json,
 			wall2,
 			JObject.Parse("{'name':'Wall3','components':[{'type':'CastleLevel'}]}"),
 			JObject.Parse("{'name':'Wall4','components':[{'type':'CastleLevel'}]}"),
@@ -376,14 +383,5 @@ public class UtilitiesTests
 		Assert.True(fire.GetComponent<ParticleSystem>().isPlaying);
 		Assert.True(embers.isPlaying);
 		Assert.Empty(EngineHost.Exceptions);
-	}
-}
-
-static class JObjectExtensions
-{
-	public static JObject Also(this JObject o, Action<JObject> act)
-	{
-		act(o);
-		return o;
 	}
 }

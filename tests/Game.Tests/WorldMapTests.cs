@@ -66,7 +66,7 @@ public class WorldMapTests
 
 		string oldPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
-		typeof(SGScene).GetField("s_globalLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		GameStatics.Reset();
 		try
 		{
 			Program.Boot();
