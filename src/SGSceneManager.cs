@@ -131,9 +131,9 @@ public class SGSceneManager : SSSceneManager
 			ChangeLayer(ELayerMask.UI);
 		}
 
-		m_isPopUpAboutToOpen = false;
-
 		Close(isImmediate, callback);
+
+		m_isPopUpAboutToOpen = false;
 	}
 	#endregion
 	
@@ -157,9 +157,9 @@ public class SGSceneManager : SSSceneManager
 			ChangeLayer(ELayerMask.UI);
 		}
 
-		m_isPopUpAboutToOpen = false;
-
 		Close(false, callback);
+
+		m_isPopUpAboutToOpen = false;
 	}
 	#endregion
 	

@@ -131,7 +131,7 @@ public class SSSceneManager : MonoBehaviour
         });
     }
 
-    // Closes the top popup, then calls back. Nothing animates here, so immediate or not closes the same way.
+    // Closes the top popup, then calls back.
     public void Close(bool immediate = false, NoParamCallback callback = null)
     {
         if (m_StackPopUp.Count == 0)
@@ -141,12 +141,42 @@ public class SSSceneManager : MonoBehaviour
 
         string top = m_StackPopUp[m_StackPopUp.Count - 1];
         m_StackPopUp.RemoveAt(m_StackPopUp.Count - 1);
-        HideScene(top);
-
-        if (callback != null)
+        if (immediate)
         {
-            callback();
+            HideScene(top);
+            if (callback != null)
+            {
+                callback();
+            }
+            return;
         }
+
+        // A closing popup animates off first: it goes and its callback runs at the end of the frame.
+        Action run = null;
+        run = () =>
+        {
+            EngineHost.AfterLateUpdate -= run;
+            if (this == null)
+            {
+                return;
+            }
+            try
+            {
+                if (!m_StackPopUp.Contains(top))
+                {
+                    HideScene(top);
+                }
+                if (callback != null)
+                {
+                    callback();
+                }
+            }
+            catch (Exception e)
+            {
+                EngineHost.Report(e);
+            }
+        };
+        EngineHost.AfterLateUpdate += run;
     }
 
     // Shows the loading scene over everything; the callback runs once it is shown.

@@ -44,9 +44,7 @@ public class BattleTests
 	static void BootInProcess()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", StartProcess.NewDataPath());
-		typeof(SGScene).GetField("s_globalLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		UIScreen.SetTopBar(null);
-		Player.SetHealthBoost(0);
+		GameStatics.Reset();
 		Program.Boot();
 		Do(NewPlayer);
 	}

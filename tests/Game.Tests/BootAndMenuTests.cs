@@ -79,31 +79,33 @@ public class BootAndMenuTests
 			"click NewProfileEntry(Clone) OnClick", "wait 0.5", "set Popup_CreateNewProfile m_input Bob",
 			"click Popup_CreateNewProfilePositive OnClick", "wait 2", "quit",
 		});
-		string annFile = Directory.GetFiles(data, "Ann_*.dat").Single();
+		string bobFile = Directory.GetFiles(data, "Bob_*.dat").Single();
 
 		string output = Run(data, Boot, new[]
 		{
 			"click UIScreen_MainMenu ShowProfiles", "wait 1", "show ProfilesGrid",
+			"click Popup_Profiles SelectProfile ProfileEntry(Clone)[1]", "wait 2",
+			"click UIScreen_Loading OnClickScreen", "wait 1", "show",
+			"click Scene_Forest GoToMainMenu", "wait 1", "click UIScreen_MainMenu ShowProfiles", "wait 1",
 			"click ProfileEntry(Clone)/ProfileDelete OnClick", "wait 0.5", "show Popup_Simple",
 			"click Popup_SimplePositive OnClick", "wait 0.5", "show ProfilesGrid",
-			"click ProfilesBack OnClick", "wait 1", "show", "show MainMenuButtons",
-			"click UIScreen_MainMenu ShowProfiles", "wait 1", "click ProfileEntry(Clone)/ProfilePlay OnClick", "wait 2",
-			"click UIScreen_Loading OnClickScreen", "wait 1", "show", "quit",
+			"click ProfilesBack OnClick", "wait 1", "show", "quit",
 		});
 		string[] lines = Lines(output);
 
-		// Bob (the current one, no delete button), Ann, and one new-profile slot; then Bob and two slots.
+		// Bob (the current one, no delete button), Ann, and one new-profile slot; Ann is selected and
+		// Bob deleted, leaving Ann and two slots.
 		int first = Array.IndexOf(lines, "ProfilesGrid");
 		Assert.Equal(new[] { "\"Bob\"", "\"Ann\"" }, lines.Skip(first).TakeWhile(l => !l.StartsWith("click")).Where(l => l.Contains("ProfileName")).Select(l => l.Split(' ').Last()));
+		Assert.Contains("showing: Scene_Global, Scene_Forest", lines);
 		Assert.Contains("  Popup_SimpleTitle \"Delete profile\"", lines);
 		int second = Array.LastIndexOf(lines, "ProfilesGrid");
 		Assert.Equal(2, lines.Skip(second).TakeWhile(l => !l.StartsWith("click")).Count(l => l.Contains("NewProfileEntry(Clone)")));
-		Assert.False(File.Exists(annFile));
-		Assert.Contains("showing: Scene_Global, Scene_Forest, UIScreen_MainMenu", lines);
-		Assert.Equal("showing: Scene_Global, Scene_Forest", lines.Last(l => l.StartsWith("showing: ")));
+		Assert.False(File.Exists(bobFile));
+		Assert.Equal("showing: Scene_Global, Scene_Forest, UIScreen_MainMenu", lines.Last(l => l.StartsWith("showing: ")));
 		JObject main = Save(data, "save_main");
 		Assert.Equal(1, (int)main["GameData.ProfilesCount"]);
-		Assert.Equal("Bob", (string)main["GameData.CurrentProfile.PlayerName"]);
+		Assert.Equal("Ann", (string)main["GameData.CurrentProfile.PlayerName"]);
 	}
 
 	[Fact]
@@ -142,7 +144,7 @@ public class BootAndMenuTests
 		{
 			"click CreditsButton OnClick", "wait 1", "show", "click CreditsBack OnClick", "wait 1",
 			"click AchievementsButton OnClick", "wait 1", "show", "show AchievementsCounter", "click AchievementsBack OnClick", "wait 1",
-			"click SettingsButton OnClick", "wait 0.5", "show", "click SettingsClose OnClick",
+			"click SettingsButton OnClick", "wait 0.5", "show", "click SettingsClose OnClick", "wait 0.5",
 			"click TwitterButton OnClick", "click FacebookButton OnClick", "show", "quit",
 		});
 		string[] lines = Lines(output);

@@ -71,6 +71,7 @@ public class FoundationTests
 		Assert.True(manager.IsPopUpActive("UIScreen_Credits"));
 
 		popup.GetComponent<UIScreen_Credits>().GoBackToMainMenu();
+		EngineHost.Step();
 
 		Assert.Equal(new[] {
 			"enable GameScene listener=False",
