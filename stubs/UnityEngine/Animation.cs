@@ -140,11 +140,11 @@ namespace UnityEngine
 			return m_clip != null && Play(m_clip.name);
 		}
 
-		// Plays the named clip from where it is and stops the others; a missing clip plays nothing.
+		// Plays the named clip from where it is and stops the others; a missing clip, or an inactive object, plays nothing.
 		public bool Play(string animation)
 		{
 			AnimationState state = this[animation];
-			if (state == null)
+			if (state == null || !gameObject.activeInHierarchy)
 			{
 				return false;
 			}
