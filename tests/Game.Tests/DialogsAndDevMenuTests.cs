@@ -99,7 +99,9 @@ public class DialogsAndDevMenuTests
 			"click UIScreen_DevMenu GiveHardCurrency100", "click UIScreen_DevMenu GiveSoftCurrency1000",
 			"click UIScreen_DevMenu GiveExp45", "click UIScreen_DevMenu LevelUp", "wait 1", "show DevMenuTopBar",
 			"click UIScreen_DevMenu DisableSaving", "click UIScreen_DevMenu GiveHardCurrency10",
+			"click UIScreen_DevMenu TogglePostProcessVignette", "show DevVignetteLabel",
 		});
+		Assert.Contains("DevVignetteLabel \"Toggle Vignette (OFF)\"", output);
 		Assert.Contains("DevMenuSoftCurrencyLabel \"1000\"", output);
 		Assert.Contains("DevMenuHardCurrencyLabel \"100\"", output);
 		Assert.Contains("DevMenuLevelLabel \"2\"", output);
