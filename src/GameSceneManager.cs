@@ -27,7 +27,7 @@ public class GameSceneManager : SGSceneManager
         UIScreen_Loading.LoadScene(scenes, levelDefinition);
 
 
-        // A restart passes false, so the main menu is not destroyed again and the gameplay popups
+        // A restart passes false, so the hidden scenes are not destroyed again and the gameplay popups
         // are not preloaded again.
         if (destroyInactiveScenes)
         {
@@ -95,8 +95,8 @@ public class GameSceneManager : SGSceneManager
     }
 
     /// <summary>
-    /// Called when world loading finishes, despite the name; it drops the main menu and preloads
-    /// the world's shops and popups.
+    /// Called when world loading finishes, despite the name; it drops the hidden scenes but the main
+    /// menu and preloads the world's shops and popups.
     /// </summary>
     private void OnWorldLoadingStarted()
     {

@@ -20,6 +20,7 @@ public class MapLevel : MonoBehaviour
     private SGFOWRevealer m_revealer;
 
     private bool m_isFOWActive;
+    private bool m_isFogCleared;
 
     /// <summary>
     /// With the fog active, only unlocked levels reveal it.
@@ -50,6 +51,20 @@ public class MapLevel : MonoBehaviour
         }
 
         SetFOWActive(m_isFOWActive);
+    }
+
+    /// <summary>
+    /// The save can change while the map shows (a profile made, the dev menu's unlock), so the node
+    /// follows it; once its revealer is on, the fog around it is cleared.
+    /// </summary>
+    private void Update()
+    {
+        UpdateState();
+        if (m_revealer.enabled != m_isFogCleared)
+        {
+            m_isFogCleared = m_revealer.enabled;
+            SGFOWManager.Instance.UpdateFOW();
+        }
     }
 
     private bool IsUnlocked()

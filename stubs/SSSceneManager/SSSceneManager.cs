@@ -250,13 +250,14 @@ public class SSSceneManager : MonoBehaviour
         WithScene(sceneName, root => { });
     }
 
-    // Destroys every loaded scene that is hidden, except the ones named.
+    // Destroys every loaded scene that is hidden, except the ones named (kept for later).
     public void DestroyInactiveScenes(params string[] sceneNames)
     {
-        foreach (string sceneName in sceneNames)
+        foreach (KeyValuePair<string, GameObject> pair in new List<KeyValuePair<string, GameObject>>(m_scenes))
         {
-            GameObject root;
-            if (!m_scenes.TryGetValue(sceneName, out root) || (root != null && (root.activeSelf || IsWanted(sceneName))))
+            string sceneName = pair.Key;
+            GameObject root = pair.Value;
+            if (Array.IndexOf(sceneNames, sceneName) >= 0 || (root != null && (root.activeSelf || IsWanted(sceneName))))
             {
                 continue;
             }

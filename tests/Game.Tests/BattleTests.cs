@@ -117,8 +117,40 @@ public class BattleTests
 		Assert.Equal(5, (int)main["SGAchievementsManager.kill_total1.CurrentCount"]);
 	}
 
+	// Issue 16: one start plays battle after battle: a win then Continue, an exit from the pause menu, a loss then Continue;
+	// each starts with its units, ends with its results and pays into the save.
+	[Fact]
+	public void BattlesInARowEachBeginWithTheirUnitsAndEndWithTheirResults()
+	{
+		string data = StartProcess.NewDataPath();
+		string[] toMap = { "click LR_ContinueButton OnClick", "wait 6", "click UIScreen_Loading OnClickScreen", "wait 1", "show" };
+		string[] replay = { "play S1F1", "wait 5", "click UIScreen_Loading OnClickScreen", "wait 3" };
+		string output = StartProcess.Run(data, NewPlayer.Concat(IntoS1F1).Concat(Repeat(45, "tap Bug", "wait 0.7"))
+			.Concat(new[] { "wait 12", "show Popup_LevelResults" }).Concat(toMap)
+			.Concat(replay).Concat(new[] { "tap Bug", "click PauseButton OnClick", "wait 0.5", "click Popup_PauseMenu ExitGame",
+				"wait 6", "click UIScreen_Loading OnClickScreen", "wait 1", "show" })
+			.Concat(replay).Concat(new[] { "tap Bug", "wait 45", "show Popup_LevelResults" }).Concat(toMap).Concat(new[] { "quit" }).ToArray());
+		string[] lines = Lines(output);
+
+		Assert.DoesNotContain("Exception", output);
+		Assert.Equal(3, lines.Count(l => l == "showing: Scene_Global, Scene_Forest"));
+		// Each battle after the first has a bug to shoot at.
+		int[] plays = lines.Select((l, i) => l.StartsWith("play S1F1") ? i : -1).Where(i => i >= 0).ToArray();
+		Assert.Equal(3, plays.Length);
+		foreach (int play in plays.Skip(1))
+		{
+			Assert.StartsWith("tapped", lines.Skip(play).First(l => l.StartsWith("tapped") || l.StartsWith("error")));
+		}
+		Assert.Equal(new[] { "  LR_Title \"Victory!\"", "  LR_Title \"Defeat\"" }, lines.Where(l => l.StartsWith("  LR_Title ")));
+		int[] totals = lines.Where(l => l.StartsWith("      LR_TotalRewardValue ")).Select(l => int.Parse(l.Split('"')[1])).ToArray();
+		JObject save = GameSave(data);
+		Assert.Equal(25, (int)save["GameDataPlayer.SoftCurrency"]);
+		Assert.Equal(totals.Sum(), (int)save["GameDataPlayer.HardCurrency"]);
+		Assert.Equal(4, totals[1]);
+	}
+
 	// Issue 9, job 3: play S1F1 takes the level's units and the difficulty's multipliers, sets the castle up from the skills,
-	// shows the HUD and the equipped spell slots, drops the main menu and preloads the results and pause popups.
+	// shows the HUD and the equipped spell slots, drops the hidden world but keeps the main menu, and preloads the results and pause popups.
 	[Fact]
 	public void PlayS1F1SetsTheBattleUpFromTheLevelTheDifficultyAndTheSkills()
 	{
@@ -147,7 +179,8 @@ public class BattleTests
 		Assert.Null(GameObject.Find("SpellSlot2"));
 		SSSceneManager manager = GameSceneManager.GetInstance();
 		Assert.Contains("Gameplay_Base", manager.m_CurrentStackScreen);
-		Assert.DoesNotContain(EngineHost.AllGameObjects, go => go != null && go.name == "UIScreen_MainMenu");
+		Assert.DoesNotContain(EngineHost.AllGameObjects, go => go != null && go.name == "Scene_Forest");
+		Assert.Contains(EngineHost.AllGameObjects, go => go != null && go.name == "UIScreen_MainMenu" && !go.activeSelf);
 		Assert.Contains(EngineHost.AllGameObjects, go => go != null && go.name == "Popup_LevelResults" && go.transform.parent == null);
 		Assert.Contains(EngineHost.AllGameObjects, go => go != null && go.name == "Popup_PauseMenu" && go.transform.parent == null);
 	}

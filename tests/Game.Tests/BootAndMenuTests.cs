@@ -27,6 +27,16 @@ public class BootAndMenuTests
 		return output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
 	}
 
+	// One world shown, holding one S1F1 node in the given state.
+	static void AssertOneForestMapShowing(string output, string s1f1State)
+	{
+		string[] lines = Lines(output);
+		Assert.Contains("showing: Scene_Global, Scene_Forest", lines);
+		string[] tree = lines.SkipWhile(l => l != "Scene_Forest").TakeWhile(l => l == "Scene_Forest" || l.StartsWith(" ")).ToArray();
+		Assert.Single(tree, l => l.Trim() == "MapLevel_S1F1");
+		Assert.Contains(tree, l => l.Trim() == s1f1State);
+	}
+
 	static JObject Save(string dataPath, string file)
 	{
 		return JObject.Parse(File.ReadAllText(Path.Combine(dataPath, file + ".dat")));
@@ -52,13 +62,15 @@ public class BootAndMenuTests
 		{
 			"click UIScreen_MainMenu OnPressedPlay", "wait 1", "show",
 			"click Popup_CreateNewProfileNegative OnClick", "wait 1", "show", "show MainMenuButtons",
-		}, FirstPlayAsAnn, new[] { "show", "quit" });
+		}, FirstPlayAsAnn, new[] { "show", "show MapLevel_S1F1", "quit" });
 		string[] shows = Lines(output).Where(l => l.StartsWith("showing: ")).ToArray();
 
 		Assert.Equal("showing: Scene_Global, Scene_Forest, UIScreen_MainMenu, Popup_CreateNewProfile", shows[0]);
 		Assert.Equal("showing: Scene_Global, Scene_Forest, UIScreen_MainMenu", shows[1]);
 		Assert.Contains("  PlayButton", Lines(output));
 		Assert.Equal("showing: Scene_Global, Scene_Forest", shows[2]);
+		// The map, built before the profile existed, shows its S1F1 unlocked once the profile is made.
+		Assert.Contains("  L_S1F1_Unlocked", Lines(output));
 
 		JObject main = Save(data, "save_main");
 		Assert.Equal(1, (int)main["GameData.ProfilesCount"]);
@@ -73,19 +85,25 @@ public class BootAndMenuTests
 	public void ProfilesPopupListsSelectsDeletesAndGoesBack()
 	{
 		string data = StartProcess.NewDataPath();
-		Run(data, Boot, FirstPlayAsAnn, new[]
+		string output = Run(data, Boot, FirstPlayAsAnn, new[]
 		{
 			"click Scene_Forest GoToMainMenu", "wait 1", "click UIScreen_MainMenu ShowProfiles", "wait 1",
 			"click NewProfileEntry(Clone) OnClick", "wait 0.5", "set Popup_CreateNewProfile m_input Bob",
-			"click Popup_CreateNewProfilePositive OnClick", "wait 2", "quit",
+			"click Popup_CreateNewProfilePositive OnClick", "wait 2", "click UIScreen_Loading OnClickScreen", "wait 1",
+			"show", "show Scene_Forest", "quit",
 		});
 		string bobFile = Directory.GetFiles(data, "Bob_*.dat").Single();
+		AssertOneForestMapShowing(output, "L_S1F1_Unlocked");
+		string annFile = Directory.GetFiles(data, "Ann_*.dat").Single();
+		JObject ann = JObject.Parse(File.ReadAllText(annFile));
+		ann["GameDataLevel.CompletedLevels"]["S1F1"] = true;
+		File.WriteAllText(annFile, ann.ToString());
 
-		string output = Run(data, Boot, new[]
+		output = Run(data, Boot, new[]
 		{
 			"click UIScreen_MainMenu ShowProfiles", "wait 1", "show ProfilesGrid",
 			"click Popup_Profiles SelectProfile ProfileEntry(Clone)[1]", "wait 2",
-			"click UIScreen_Loading OnClickScreen", "wait 1", "show",
+			"click UIScreen_Loading OnClickScreen", "wait 1", "show", "show Scene_Forest",
 			"click Scene_Forest GoToMainMenu", "wait 1", "click UIScreen_MainMenu ShowProfiles", "wait 1",
 			"click ProfileEntry(Clone)/ProfileDelete OnClick", "wait 0.5", "show Popup_Simple",
 			"click Popup_SimplePositive OnClick", "wait 0.5", "show ProfilesGrid",
@@ -97,12 +115,13 @@ public class BootAndMenuTests
 		// Bob deleted, leaving Ann and two slots.
 		int first = Array.IndexOf(lines, "ProfilesGrid");
 		Assert.Equal(new[] { "\"Bob\"", "\"Ann\"" }, lines.Skip(first).TakeWhile(l => !l.StartsWith("click")).Where(l => l.Contains("ProfileName")).Select(l => l.Split(' ').Last()));
-		Assert.Contains("showing: Scene_Global, Scene_Forest", lines);
+		// Ann's own map, rebuilt in place of Bob's.
+		AssertOneForestMapShowing(output, "L_S1F1_Completed");
 		Assert.Contains("  Popup_SimpleTitle \"Delete profile\"", lines);
 		int second = Array.LastIndexOf(lines, "ProfilesGrid");
 		Assert.Equal(2, lines.Skip(second).TakeWhile(l => !l.StartsWith("click")).Count(l => l.Contains("NewProfileEntry(Clone)")));
 		Assert.False(File.Exists(bobFile));
-		Assert.Equal("showing: Scene_Global, Scene_Forest, UIScreen_MainMenu", lines.Last(l => l.StartsWith("showing: ")));
+		Assert.Equal("showing: Scene_Global, UIScreen_MainMenu, Scene_Forest", lines.Last(l => l.StartsWith("showing: ")));
 		JObject main = Save(data, "save_main");
 		Assert.Equal(1, (int)main["GameData.ProfilesCount"]);
 		Assert.Equal("Ann", (string)main["GameData.CurrentProfile.PlayerName"]);

@@ -113,10 +113,12 @@ public class DialogsAndDevMenuTests
 		{
 			"wait 6", "click UIScreen_MainMenu OnPressedPlay", "wait 3", "click Scene_Forest GoToDevMenu", "wait 1",
 			"click UIScreen_DevMenu DisableInterventions", "click UIScreen_DevMenu UnlockLevels",
-			"click UIScreen_DevMenu GoBackToWorldScreen", "wait 3", "show", "show Forest_TopBar",
+			"click UIScreen_DevMenu GoBackToWorldScreen", "wait 3", "show", "show Forest_TopBar", "show Forest_MapLevels",
 			"click Scene_Forest GoToDevMenu", "wait 1", "click UIScreen_DevMenu ResetGameData", "wait 1", "show DevMenuTopBar",
 		});
 		Assert.Contains("Forest_HardCurrencyLabel \"100\"", output);
+		// Unlock all shows on the map at once: all nine Forest nodes are unlocked.
+		Assert.Equal(9, output.Split('\n').Count(l => l.StartsWith("    L_S1F") && l.EndsWith("_Unlocked")));
 		Assert.DoesNotContain("Popup_Dialog", output);
 		Assert.Contains("DevMenuHardCurrencyLabel \"0\"", output);
 		Assert.Equal(0, (int)Profile(data)["GameDataPlayer.HardCurrency"]);

@@ -114,9 +114,11 @@ public class WorldMapTests
 	{
 		string data = PlayerWith("Scene_Forest", new[] { "S1F1_2", "S1F2", "S2S1" }, new[] { "S1F1", "S1F1_2", "S1F7A" });
 		string output = StartProcess.Run(data, ToMap.Concat(new[] { "tap Gate_Swamp", "show Popup_Simple", "click Popup_Simple PressPositiveButton",
-			"wait 3", "click UIScreen_Loading OnClickScreen", "wait 2", "show", "quit" }).ToArray());
+			"wait 3", "click UIScreen_Loading OnClickScreen", "wait 2", "show", "show MapLevel_S1F1", "quit" }).ToArray());
 		Assert.Contains("Popup_SimpleMessage \"Travel to the Swamp?\"", output);
 		Assert.Contains("showing: Scene_Global, Scene_Swamp\n", output);
+		// The Forest's map went with its scene.
+		Assert.Contains("error: no active object named MapLevel_S1F1", output);
 		Assert.Equal("Scene_Swamp", (string)Save(data)["GameDataLevel.CurrentWorldID"]);
 
 		data = PlayerWith("Scene_Inferno", new[] { "S1F2", "S6I1" }, new[] { "S1F1", "S1F1_2" });
