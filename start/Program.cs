@@ -85,6 +85,21 @@ public static class Program
 				return Play(words[1], words.Length > 2 ? words[2] : "Normal");
 			case "show":
 				return words.Length > 1 ? Show(Find(words[1])) : ShowScreens();
+			case "leave":
+				EngineHost.LeaveApp();
+				return "left the app";
+			case "return":
+				EngineHost.ReturnToApp();
+				return "returned to the app";
+			case "network":
+				Application.internetReachability = words[1] == "none" ? NetworkReachability.NotReachable
+					: words[1] == "carrier" ? NetworkReachability.ReachableViaCarrierDataNetwork : NetworkReachability.ReachableViaLocalAreaNetwork;
+				return "network " + Application.internetReachability;
+			case "back":
+				Input.PressKey(KeyCode.Escape);
+				return "pressed back";
+			case "drag":
+				return Drag(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
 			case "quit":
 				EngineHost.SendMessageToAll("OnApplicationQuit");
 				s_quit = true;
@@ -197,7 +212,17 @@ public static class Program
 		return "tapped " + point.x.ToString("0", CultureInfo.InvariantCulture) + " " + point.y.ToString("0", CultureInfo.InvariantCulture);
 	}
 
-	// What the level preview's play button does: set the difficulty and go to the gameplay scene.
+	// A one-finger drag by that many screen pixels, over one frame, then the finger lifts.
+	private static string Drag(float dx, float dy)
+	{
+		IT_Gesture.Drag(new Vector2(dx, dy));
+		EngineHost.Step();
+		IT_Gesture.DragEnd();
+		EngineHost.Step();
+		return "dragged " + dx.ToString(CultureInfo.InvariantCulture) + " " + dy.ToString(CultureInfo.InvariantCulture);
+	}
+
+	// What the level preview's play button does: only what is unlocked is offered; set the difficulty and go to the gameplay scene.
 	private static string Play(string levelID, string difficulty)
 	{
 		LevelDef level = GameData.GetInstance().GetAssetsData().GetLevelAsset(levelID);
@@ -205,7 +230,12 @@ public static class Program
 		{
 			throw new ArgumentException("no level " + levelID);
 		}
-		Game.SetSelectedLevelDifficulty((EDifficulty)Enum.Parse(typeof(EDifficulty), difficulty, true));
+		EDifficulty selected = (EDifficulty)Enum.Parse(typeof(EDifficulty), difficulty, true);
+		if (!GameData.GetInstance().GetLevelData().IsLevelUnlocked(levelID, (int)selected))
+		{
+			return "refused: " + levelID + " " + selected + " is locked";
+		}
+		Game.SetSelectedLevelDifficulty(selected);
 		GameSceneManager.GetInstance().GoToGameplayScene(level);
 		return "play " + levelID + " " + difficulty;
 	}

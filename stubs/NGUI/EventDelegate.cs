@@ -9,9 +9,17 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
-	// Set from JSON for inspector wiring: the script and the name of its parameterless method.
+	// An argument of the method, as the inspector sets it.
+	[Serializable]
+	public class Parameter
+	{
+		public string value;
+	}
+
+	// Set from JSON for inspector wiring: the script, the name of its method and the arguments it is given.
 	MonoBehaviour mTarget;
 	string mMethodName;
+	Parameter[] mParameters;
 	[NonSerialized] Callback mCallback;
 	public bool oneShot;
 
@@ -30,14 +38,22 @@ public class EventDelegate
 		}
 		if (mTarget == null || string.IsNullOrEmpty(mMethodName))
 			return false;
+		int count = mParameters == null ? 0 : mParameters.Length;
 		for (Type t = mTarget.GetType(); t != null; t = t.BaseType)
 		{
-			MethodInfo m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			// The method of that name that takes the arguments; parameters left over keep their defaults.
+			MethodInfo m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
+				x => x.Name == mMethodName && x.GetParameters().Length >= count && (x.GetParameters().Length == count || x.GetParameters()[count].IsOptional));
 			if (m != null)
 			{
+				object[] args = new object[m.GetParameters().Length];
+				for (int i = 0; i < args.Length; i++)
+				{
+					args[i] = i < count ? (object)mParameters[i].value : Type.Missing;
+				}
 				try
 				{
-					m.Invoke(mTarget, null);
+					m.Invoke(mTarget, args);
 				}
 				catch (TargetInvocationException e)
 				{

@@ -76,6 +76,26 @@ public class SSSceneManager : MonoBehaviour
         }
     }
 
+    // The device's back key goes to the top popup, else to the top screen.
+    protected void Update()
+    {
+        if (!Input.GetKeyDown(KeyCode.Escape))
+        {
+            return;
+        }
+        List<string> shown = m_StackPopUp.Count > 0 ? m_StackPopUp : m_CurrentStackScreen;
+        for (int i = shown.Count - 1; i >= 0; i--)
+        {
+            GameObject root = GetScene(shown[i]);
+            SSController ctrl = root == null ? null : root.GetComponent<SSController>();
+            if (ctrl != null)
+            {
+                ctrl.OnKeyBack();
+                return;
+            }
+        }
+    }
+
     // Hides the shown screens (the menu stays) and shows this one.
     public void Screen(string sceneName, object data = null, SSCallBackDelegate onActive = null, SSCallBackDelegate onDeactive = null)
     {

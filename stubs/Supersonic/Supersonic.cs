@@ -1,4 +1,4 @@
-// Stand-in for the Supersonic ads SDK entry point: Supersonic.Agent. No ad exists here unless a test switches test ads on.
+// Stand-in for the Supersonic ads SDK entry point: Supersonic.Agent, which serves a blank ad unless a test switches ads off.
 public class Supersonic
 {
 	private static SupersonicAgent s_agent = new SupersonicAgent();
@@ -13,9 +13,9 @@ public class Supersonic
 		get { return s_agent; }
 	}
 
-	/// <summary>Test-only: with this on, init succeeds, videos and interstitials are available and showing one raises its events.</summary>
+	/// <summary>Test-only: with this off, no ad initialises, loads or shows.</summary>
 	public static void SetAdsAvailableForTests(bool available)
 	{
-		s_agent.TestAdsAvailable = available;
+		s_agent.AdsAvailable = available;
 	}
 }

@@ -1,7 +1,8 @@
-// Stand-in for the Supersonic ads agent: keeps what was started, initialised and loaded; nothing is available or shown outside a test.
+// Stand-in for the Supersonic ads agent: serves a blank ad. Init succeeds; once loaded, a rewarded video and an
+// interstitial are available; showing one prints a line and raises its events. A test may switch ads off.
 public class SupersonicAgent
 {
-	internal bool TestAdsAvailable;
+	internal bool AdsAvailable = true;
 	private bool m_interstitialLoaded;
 
 	public bool IsStarted { get; private set; }
@@ -33,7 +34,7 @@ public class SupersonicAgent
 	{
 		RewardedVideoAppKey = appKey;
 		UserId = userId;
-		if (TestAdsAvailable)
+		if (AdsAvailable)
 		{
 			SupersonicEvents.RaiseRewardedVideoInitSuccess();
 		}
@@ -41,15 +42,16 @@ public class SupersonicAgent
 
 	public bool isRewardedVideoAvailable()
 	{
-		return TestAdsAvailable;
+		return AdsAvailable;
 	}
 
 	public void showRewardedVideo()
 	{
-		if (!TestAdsAvailable)
+		if (!AdsAvailable)
 		{
 			return;
 		}
+		System.Console.WriteLine("[Ads] rewarded video shown");
 		SupersonicEvents.RaiseRewardedVideoShown(new SupersonicPlacement("DefaultRewardedVideo", "Virtual Item", 1));
 	}
 
@@ -57,7 +59,7 @@ public class SupersonicAgent
 	{
 		InterstitialAppKey = appKey;
 		UserId = userId;
-		if (TestAdsAvailable)
+		if (AdsAvailable)
 		{
 			SupersonicEvents.RaiseInterstitialInitSuccess();
 		}
@@ -65,7 +67,7 @@ public class SupersonicAgent
 
 	public void loadInterstitial()
 	{
-		if (TestAdsAvailable)
+		if (AdsAvailable)
 		{
 			m_interstitialLoaded = true;
 			SupersonicEvents.RaiseInterstitialReady();
@@ -74,7 +76,7 @@ public class SupersonicAgent
 
 	public bool isInterstitialReady()
 	{
-		return TestAdsAvailable && m_interstitialLoaded;
+		return AdsAvailable && m_interstitialLoaded;
 	}
 
 	public void showInterstitial()
@@ -84,6 +86,7 @@ public class SupersonicAgent
 			return;
 		}
 		m_interstitialLoaded = false;
+		System.Console.WriteLine("[Ads] interstitial shown");
 		SupersonicEvents.RaiseInterstitialShown();
 	}
 }

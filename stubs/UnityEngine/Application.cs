@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application: level loading through EngineHost.SceneLoader, data path, settable platform/language/reachability, OpenURL, Quit.
+// Stand-in for Unity's Application: level loading through EngineHost.SceneLoader, data path, settable platform/language/reachability, OpenURL (the player leaves the app), Quit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,6 +55,7 @@ namespace UnityEngine
 		{
 			Console.WriteLine("OpenURL: " + url);
 			OpenedUrls.Add(url);
+			EngineHost.LeaveApp();
 		}
 
 		public static void Quit()

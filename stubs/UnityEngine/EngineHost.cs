@@ -198,6 +198,23 @@ namespace UnityEngine
 				PlayerPrefs.Save();
 		}
 
+		// The player leaves the app (the home key, or a browser or share sheet that opens) and comes back.
+		static bool s_isAway;
+		public static void LeaveApp()
+		{
+			if (s_isAway) return;
+			s_isAway = true;
+			SendMessageToAll("OnApplicationPause", true);
+			SendMessageToAll("OnApplicationFocus", false);
+		}
+		public static void ReturnToApp()
+		{
+			if (!s_isAway) return;
+			s_isAway = false;
+			SendMessageToAll("OnApplicationFocus", true);
+			SendMessageToAll("OnApplicationPause", false);
+		}
+
 		public static void Report(Exception e)
 		{
 			Exceptions.Add(e);
@@ -452,7 +469,7 @@ namespace UnityEngine
 			Random.SetSeed(0);
 			Application.ResetState();
 			PlayerPrefs.Reload();
-			s_inStep = false; s_loadingScene = 0;
+			s_inStep = false; s_loadingScene = 0; s_isAway = false;
 			OnReset?.Invoke();
 		}
 	}

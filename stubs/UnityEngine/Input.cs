@@ -1,8 +1,10 @@
-// Stand-in for Unity's Input, Touch and TouchPhase: the mouse, buttons and touches the host feeds in, with per-frame down/up.
+// Stand-in for Unity's Input, KeyCode, Touch and TouchPhase: the mouse, buttons, keys and touches the host feeds in, with per-frame down/up.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	public enum KeyCode { None = 0, Escape = 27 }
+
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
 	public struct Touch
@@ -29,6 +31,7 @@ namespace UnityEngine
 		static readonly bool[] s_down = new bool[3];
 		static readonly bool[] s_up = new bool[3];
 		static readonly HashSet<string> s_hostNamed = new HashSet<string>();
+		static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
 		static Touch[] s_touches = new Touch[0];
 		static GameObject s_mouseTarget;
 
@@ -40,6 +43,7 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && s_held[button]; }
 		public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && s_down[button]; }
 		public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && s_up[button]; }
+		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
 
 		// "Fire1" is also the left mouse button, as in Unity's default input settings.
 		public static bool GetButton(string buttonName)
@@ -90,8 +94,17 @@ namespace UnityEngine
 			SetTouches();
 		}
 
+		// A key pressed and let go: it is down for one frame (the device's back key is Escape).
+		public static void PressKey(KeyCode key)
+		{
+			s_keysDown.Add(key);
+			EngineHost.Step();
+			s_keysDown.Remove(key);
+		}
+
 		internal static void Clear()
 		{
+			s_keysDown.Clear();
 			for (int i = 0; i < 3; i++)
 			{
 				s_hostButtons[i] = s_held[i] = s_down[i] = s_up[i] = false;

@@ -47,6 +47,12 @@ public class BattleTests
 		GameStatics.Reset();
 		Program.Boot();
 		Do(NewPlayer);
+		// The levels these tests play are open, and S1F7A's dialog was seen.
+		GameDataLevel levels = GameData.GetInstance().GetLevelData();
+		levels.UnlockLevel("S1F1", (int)EDifficulty.Hard);
+		levels.UnlockLevel("S1F7A", 1);
+		levels.UnlockLevel("S4EF1", 1);
+		InterventionManager.GetInstance().SetInterventionCompleted("forest7a_dialog1_seq");
 	}
 
 	static void Do(params string[] commands)
@@ -117,7 +123,7 @@ public class BattleTests
 		Assert.Equal(5, (int)main["SGAchievementsManager.kill_total1.CurrentCount"]);
 	}
 
-	// Issue 16: one start plays battle after battle: a win then Continue, an exit from the pause menu, a loss then Continue;
+	// Issue 16: one start plays battle after battle (locked ones are refused): a win then Continue, an exit from the pause menu, a loss then Continue;
 	// each starts with its units, ends with its results and pays into the save.
 	[Fact]
 	public void BattlesInARowEachBeginWithTheirUnitsAndEndWithTheirResults()
@@ -125,7 +131,7 @@ public class BattleTests
 		string data = StartProcess.NewDataPath();
 		string[] toMap = { "click LR_ContinueButton OnClick", "wait 6", "click UIScreen_Loading OnClickScreen", "wait 1", "show" };
 		string[] replay = { "play S1F1", "wait 5", "click UIScreen_Loading OnClickScreen", "wait 3" };
-		string output = StartProcess.Run(data, NewPlayer.Concat(IntoS1F1).Concat(Repeat(45, "tap Bug", "wait 0.7"))
+		string output = StartProcess.Run(data, NewPlayer.Concat(new[] { "play S1F7A", "play S1F1 Hard" }).Concat(IntoS1F1).Concat(Repeat(45, "tap Bug", "wait 0.7"))
 			.Concat(new[] { "wait 12", "show Popup_LevelResults" }).Concat(toMap)
 			.Concat(replay).Concat(new[] { "tap Bug", "click PauseButton OnClick", "wait 0.5", "click Popup_PauseMenu ExitGame",
 				"wait 6", "click UIScreen_Loading OnClickScreen", "wait 1", "show" })
@@ -133,6 +139,9 @@ public class BattleTests
 		string[] lines = Lines(output);
 
 		Assert.DoesNotContain("Exception", output);
+		// A new player's locked level and difficulty are refused.
+		Assert.Contains("refused: S1F7A Normal is locked", lines);
+		Assert.Contains("refused: S1F1 Hard is locked", lines);
 		Assert.Equal(3, lines.Count(l => l == "showing: Scene_Global, Scene_Forest"));
 		// Each battle after the first has a bug to shoot at.
 		int[] plays = lines.Select((l, i) => l.StartsWith("play S1F1") ? i : -1).Where(i => i >= 0).ToArray();
@@ -207,7 +216,7 @@ public class BattleTests
 		Assert.Empty(GameSceneManager.GetInstance().m_StackPopUp);
 		Assert.True(Enemies()[0].transform.position.x < before.x);
 
-		EngineHost.SendMessageToAll("OnApplicationPause", true);
+		Do("leave", "return");
 		Assert.True(game.IsGamePaused());
 		Do("wait 0.1", "click PM_RestartButton OnClick", "wait 5", "click UIScreen_Loading OnClickScreen", "wait 2");
 		Game restarted = Game.GetInstance();

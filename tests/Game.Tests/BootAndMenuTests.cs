@@ -61,7 +61,7 @@ public class BootAndMenuTests
 		string output = Run(data, Boot, new[]
 		{
 			"click UIScreen_MainMenu OnPressedPlay", "wait 1", "show",
-			"click Popup_CreateNewProfileNegative OnClick", "wait 1", "show", "show MainMenuButtons",
+			"back", "wait 1", "show", "show MainMenuButtons",
 		}, FirstPlayAsAnn, new[] { "show", "show MapLevel_S1F1", "quit" });
 		string[] shows = Lines(output).Where(l => l.StartsWith("showing: ")).ToArray();
 
@@ -161,14 +161,20 @@ public class BootAndMenuTests
 	{
 		string output = Run(StartProcess.NewDataPath(), Boot, new[]
 		{
-			"click CreditsButton OnClick", "wait 1", "show", "click CreditsBack OnClick", "wait 1",
-			"click AchievementsButton OnClick", "wait 1", "show", "show AchievementsCounter", "click AchievementsBack OnClick", "wait 1",
+			"click CreditsButton OnClick", "wait 1", "show", "back", "wait 1", "show",
+			"click AchievementsButton OnClick", "wait 1", "show", "show AchievementsCounter", "back", "wait 1", "show", "back", "wait 1", "show",
+			"network none", "click AchievementsButton OnClick", "wait 1", "show Popup_Simple", "click Popup_SimplePositive OnClick", "wait 1", "network wifi",
 			"click SettingsButton OnClick", "wait 0.5", "show", "click SettingsClose OnClick", "wait 0.5",
-			"click TwitterButton OnClick", "click FacebookButton OnClick", "show", "quit",
+			"click TwitterButton OnClick", "return", "click FacebookButton OnClick", "return", "show", "quit",
 		});
 		string[] lines = Lines(output);
 
 		Assert.Contains("showing: Scene_Global, Scene_Forest, UIScreen_MainMenu, UIScreen_Credits", lines);
+		// The back key closes the credits and the achievements; the main menu ignores it.
+		Assert.Equal(3, lines.Count(l => l == "pressed back"));
+		Assert.Equal(3, lines.Where((l, i) => i > 1 && lines[i - 2] == "pressed back" && l == "showing: Scene_Global, Scene_Forest, UIScreen_MainMenu").Count());
+		// Offline, the achievements button says the connection is down.
+		Assert.Contains("  Popup_SimpleTitle \"Connection down\"", lines);
 		Assert.Contains(lines, l => l.StartsWith("showing: ") && l.Contains("UIScreen_Achievements"));
 		Assert.Contains("AchievementsCounter \"0/56\"", lines);
 		Assert.Contains(lines, l => l.StartsWith("showing: ") && l.Contains("Popup_Settings"));

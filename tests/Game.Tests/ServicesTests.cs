@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +46,38 @@ public class ServicesTests
 		return GameData.GetInstance().GetPlayerData().GetCurrency(type);
 	}
 
+	// Issue 17: the world's currency buttons open the rewards and premium-key popups; Follow opens its page, the
+	// player leaves the app for it, and on coming back the offer is gone and paid once.
+	[Fact]
+	public void CurrencyButtonsOpenRewardsAndPremiumKey_FollowPaysOnceThePlayerReturns()
+	{
+		string data = StartProcess.NewDataPath();
+		StartProcess.Run(data, "wait 6", "click UIScreen_MainMenu OnPressedPlay", "wait 1", "click Popup_CreateNewProfilePositive OnClick", "wait 2", "quit");
+		string file = Array.Find(Directory.GetFiles(data, "*.dat"), f => !f.EndsWith("save_main.dat"));
+		JObject save = JObject.Parse(File.ReadAllText(file));
+		save["GameDataLevel.UnlockedLevels"]["S1F5A"] = 1;
+		File.WriteAllText(file, save.ToString());
+
+		string output = StartProcess.Run(data, "wait 6", "click UIScreen_MainMenu OnPressedPlay", "wait 2",
+			"click Forest_SoftCurrencyButton OnClick", "wait 1", "click RewardFollowTwitter OnClick", "wait 1",
+			"click Popup_Simple PressPositiveButton", "wait 1", "show", "return", "wait 1", "show Popup_ReceiveReward",
+			"click Popup_ReceiveReward Close", "wait 1", "show Popup_Rewards", "leave", "return", "wait 1", "show",
+			"click RewardsClose OnClick", "wait 1", "click Forest_HardCurrencyButton OnClick", "wait 1", "show",
+			"click PremiumKeyClose OnClick", "wait 1", "show", "quit");
+		string[] shows = output.Split('\n').Where(l => l.StartsWith("showing: ")).ToArray();
+
+		Assert.DoesNotContain("Exception", output);
+		Assert.Contains("OpenURL: https://twitter.example/page", output);
+		Assert.Equal("showing: Scene_Global, Popup_Rewards, Scene_Forest", shows[0]);
+		Assert.Contains("ReceiveRewardMessage \"You received 1500 gold!\"", output);
+		Assert.Contains("RewardsSoftCurrencyLabel \"1500\"", output);
+		Assert.DoesNotContain("RewardFollowTwitter\n", output);
+		Assert.Equal("showing: Scene_Global, Popup_Rewards, Scene_Forest", shows[1]);
+		Assert.Equal("showing: Scene_Global, Scene_Forest, Popup_PremiumKey", shows[2]);
+		Assert.Equal("showing: Scene_Global, Scene_Forest", shows[3]);
+		Assert.Equal(1500, (int)JObject.Parse(File.ReadAllText(file))["GameDataPlayer.SoftCurrency"]);
+	}
+
 	[Fact]
 	public void RewardsPopupPaysLikeOnceAndVideoOnlyWhenWatched()
 	{
@@ -63,20 +97,22 @@ public class ServicesTests
 		int gold = Currency(ECurrencyType.SoftCurrency);
 		Do("click Popup_Rewards FacebookLikeUs", "wait 1", "click Popup_Simple PressPositiveButton", "wait 1");
 		Assert.Contains("https://facebook.example/page/", Application.OpenedUrls);
-		EngineHost.SendMessageToAll("OnApplicationFocus", true);
-		Do("wait 1");
+		Do("return", "wait 1");
 		Assert.Contains("You received 1500 gold!", Do("show Popup_ReceiveReward"));
 		Do("click Popup_ReceiveReward Close", "wait 1");
-		EngineHost.SendMessageToAll("OnApplicationFocus", true);
-		Assert.DoesNotContain("Popup_ReceiveReward", Do("wait 1", "show"));
+		Assert.DoesNotContain("Popup_ReceiveReward", Do("leave", "return", "wait 1", "show"));
 		Assert.Equal(gold + 1500, Currency(ECurrencyType.SoftCurrency));
 		Assert.DoesNotContain("RewardLikeFBPage", Do("show Popup_Rewards"));
 
-		// Video: offered after a lost game only while an ad is available, paid once it is watched.
-		Do("click Popup_Rewards Close", "wait 1");
+		// Offline, the social offers are hidden.
+		Do("click Popup_Rewards Close", "wait 1", "network none");
+		GameSceneManager.GetInstance().ShowPopup("Popup_Rewards");
+		Assert.DoesNotContain("RewardRateGame", Do("wait 1", "show Popup_Rewards"));
+
+		// Video: offered after a lost game, paid once it is watched.
+		Do("click Popup_Rewards Close", "wait 1", "network wifi");
 		GameData.GetInstance().GetLevelData().UnlockLevel("S1F3_2A", 1);
 		GameData.GetInstance().GetLevelResultData().GameSucceeded = false;
-		Supersonic.SetAdsAvailableForTests(true);
 		GameSceneManager.GetInstance().ShowPopup("Popup_Rewards");
 		Assert.Contains("RewardWatchVideoAmount", Do("wait 1", "show Popup_Rewards"));
 		int crystals = Currency(ECurrencyType.HardCurrency);
@@ -130,12 +166,13 @@ public class ServicesTests
 		string path = BootInProcess();
 		NewPlayer();
 		SGInterstitials interstitials = SGAdvertising.Interstitials;
+		Supersonic.SetAdsAvailableForTests(false);
 		interstitials.Load();
 		Assert.False(interstitials.IsAvailable());
 
-		// With the test's ads: three shows off Wi-Fi reach the daily cap of 3, kept in PlayerPrefs.
+		// With the blank ads: three shows off Wi-Fi reach the daily cap of 3, kept in PlayerPrefs.
 		Supersonic.SetAdsAvailableForTests(true);
-		Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+		Do("network carrier");
 		for (int i = 1; i <= 3; i++)
 		{
 			interstitials.Load();
@@ -147,7 +184,7 @@ public class ServicesTests
 		Assert.False(interstitials.IsAvailable());
 
 		// On Wi-Fi the cap does not hold and the show is not counted.
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Do("network wifi");
 		interstitials.Load();
 		Assert.True(interstitials.IsAvailable());
 		interstitials.Show();
@@ -163,9 +200,7 @@ public class ServicesTests
 
 		// The next start the same day keeps the count: off Wi-Fi the cap still holds.
 		Restart(path);
-		Do("wait 6");
-		Supersonic.SetAdsAvailableForTests(true);
-		Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+		Do("wait 6", "network carrier");
 		SGAdvertising.Interstitials.Load();
 		Assert.False(SGAdvertising.Interstitials.IsAvailable());
 	}
@@ -237,6 +272,7 @@ public class ServicesTests
 		BootInProcess();
 		NewPlayer();
 		GameData.GetInstance().GetLevelData().UnlockLevel("S1F3_2A", 1);
+		Supersonic.SetAdsAvailableForTests(false);
 		string lost = LoseLevel("play S1F1");
 		Assert.Contains("LR_RestartButton", lost);
 		Assert.DoesNotContain("LR_VideoAdButton", lost);

@@ -55,7 +55,7 @@ public class WorldMapTests
 		Assert.True(Vector3.Distance(new Vector3(x, y, z), position) < 0.01f, "at " + position);
 	}
 
-	// In-process, since the start has no drag command: the host drags through IT_Gesture as Input.Touches would.
+	// In-process, where the fog texture can be looked at; the camera is dragged with the start's drag command.
 	[Fact]
 	public void ForestMap_ShowsHudLevelStatesAndFog_CameraRestoredDraggedWithinBoundsAndSaved()
 	{
@@ -91,10 +91,9 @@ public class WorldMapTests
 
 			Transform camera = Camera.main.transform;
 			AssertAt(5, 20, -6, camera.position);
-			IT_Gesture.Drag(new Vector2(-40, 0));
+			Program.Execute("drag -40 0");
 			AssertAt(7, 20, -6, camera.position);
-			IT_Gesture.Drag(new Vector2(-1000, 1000));
-			IT_Gesture.DragEnd();
+			Program.Execute("drag -1000 1000");
 			AssertAt(10, 20, -12, camera.position);
 
 			// Leaving the map saves where its camera is.
