@@ -352,10 +352,10 @@ public class Game : MonoBehaviour
 
         InterventionManager im = InterventionManager.GetInstance();
 
-        // Only on S1F1, with that intervention not completed, does shooting wait for the dialog
-        // callback. Everywhere else it is enabled straight away. The flag is not cleared by
+        // Only on S1F1, with dialogs on and that intervention not completed, does shooting wait for
+        // the dialog callback. Everywhere else it is enabled straight away. The flag is not cleared by
         // ResetStats, so it lasts for this instance.
-        if (!m_shootingTutorialEnded && im != null && !im.IsInterventionCompleted("forest1_dialog2_seq") && m_selectedLevelDef.GetID() == "S1F1")
+        if (!m_shootingTutorialEnded && im != null && im.IsEnabled && !im.IsInterventionCompleted("forest1_dialog2_seq") && m_selectedLevelDef.GetID() == "S1F1")
         {
             im.AddOnInterventionEnd("forest1_dialog2b_adonia", OnInterventionEnd);
             m_shootingTutorialEnded = true;

@@ -956,7 +956,7 @@ public class Popup_LevelResults : Popup
             if (!m_isStatsShown)
             {
                 // Tutorial activation
-                if (m_levelDef.GetID() == "S1F1" && !m_levelData.IsLevelCompleted("S1F1"))
+                if (m_levelDef.GetID() == "S1F1" && !m_levelResult.IsLevelCompleted)
                 {
                     TutorialManager tutorialManager = TutorialManager.GetInstance();
 

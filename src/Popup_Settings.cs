@@ -18,6 +18,11 @@ public class Popup_Settings : Popup
 			return;
 		}
 
+		// Reset toggles.
+		this.m_isInitialised = false;
+		this.m_isMusicTogglePressed = false;
+		this.m_isSfxTogglePressed = false;
+
 		// Set sliders.
 		if (GameSettings.IsMusicMuted() == true)
 		{
@@ -49,11 +54,6 @@ public class Popup_Settings : Popup
 
 		this.DisplayMusicMuted(GameSettings.IsMusicMuted());
 		this.DisplaySfxMuted(GameSettings.IsSfxMuted());
-
-		// Reset toggles.
-		this.m_isInitialised = false;
-		this.m_isMusicTogglePressed = false;
-		this.m_isSfxTogglePressed = false;
 
 		if (this.m_languageLabel != null)
 		{

@@ -55,7 +55,9 @@ public class SpellMarker : MonoBehaviour
             }
         }
 
-        transform.position = hit.point;
+        // A spell cast on an enemy lands where it stands, not where the ray meets its collider.
+        AIEnemy enemy = hit.transform.GetComponent<AIEnemy>();
+        transform.position = enemy != null ? enemy.transform.position : hit.point;
         Cast();
     }
 

@@ -102,6 +102,8 @@ public class BattleTests
 
 		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("  LR_Title \"Victory!\"", lines);
+		// A first S1F1 won points the player at Continue; a first one lost, at Restart.
+		Assert.Contains("  tutorial2_forest1_continue", lines);
 		// S1F1: five bugs of 5 gold and 2 experience each.
 		Assert.Contains("      LR_KillsValue \"5\"", lines);
 		Assert.Contains("      LR_GoldValue \"25\"", lines);
@@ -248,6 +250,7 @@ public class BattleTests
 		Assert.DoesNotContain(lines, l => l.Trim() == "Chunk1_1_1");
 		Assert.Contains("        Chunk1_1_4", lines);
 		Assert.Contains("  LR_Title \"Defeat\"", lines);
+		Assert.Contains("  tutorial4_forest1_restart", lines);
 		Assert.Contains("      LR_KillsValue \"0\"", lines);
 		// S1F1 Normal pays 10; a loss keeps (int)(10 / 2.5) = 4.
 		Assert.Contains("      LR_BaseRewardValue \"4\"", lines);
@@ -364,6 +367,12 @@ public class BattleTests
 		Do("wait 8", "click SpellSlot1 OnClick", "wait 0.1");
 		Assert.False(slot.IsCooldown());
 		Assert.NotNull(GameObject.Find("ExplosionMarker"));
+
+		// Cast on the tall boss, the spell lands where it stands and hurts it.
+		AIEnemy demon = Enemies().Single(e => e.IsBoss());
+		float health = demon.CurrentHealth;
+		Do("tap Demon", "wait 0.1");
+		Assert.Equal(health - 20f, demon.CurrentHealth, 1);
 	}
 
 	// Issue 10, job 4: mines are laid and blow up under enemies, the lava dyke slows and burns, the ballista shoots, and the

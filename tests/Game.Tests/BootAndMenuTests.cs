@@ -204,6 +204,24 @@ public class BootAndMenuTests
 		Assert.True((bool)main["GameDataSettings.IsMusicMuted"]);
 		Assert.Equal(0.4f, (float)main["GameDataSettings.SfxVolume"], 3);
 		Assert.False((bool)main["GameDataSettings.TPSMode"]);
+
+		// In this process: what another settings popup (the pause menu's) set meanwhile shows on the next opening, and
+		// the sliders do not write it back: music at 0.35 muted stays 0.35, and turning it on gives 0.35.
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+		GameStatics.Reset();
+		Program.Boot();
+		Program.Execute("wait 8");
+		Program.Execute("click SettingsButton OnClick");
+		Program.Execute("click MusicToggle OnClick");
+		Program.Execute("click SettingsClose OnClick");
+		GameSettings.SetMusicVolume(0.35f);
+		GameSettings.SetMusicMuted(true);
+		Program.Execute("wait 0.5");
+		Program.Execute("click SettingsButton OnClick");
+		Assert.Equal(0.35f, GameSettings.GetMusicVolume(), 3);
+		Program.Execute("click MusicToggle OnClick");
+		Assert.Equal(0.35f, GameSettings.GetMusicVolume(), 3);
+		Assert.False(GameSettings.IsMusicMuted());
 	}
 
 	[Fact]

@@ -114,12 +114,17 @@ public class DialogsAndDevMenuTests
 			"wait 6", "click UIScreen_MainMenu OnPressedPlay", "wait 3", "click Scene_Forest GoToDevMenu", "wait 1",
 			"click UIScreen_DevMenu DisableInterventions", "click UIScreen_DevMenu UnlockLevels",
 			"click UIScreen_DevMenu GoBackToWorldScreen", "wait 3", "show", "show Forest_TopBar", "show Forest_MapLevels",
+		}, Play("S1F1"), Enumerable.Range(0, 40).SelectMany(i => new[] { "tap Bug", "wait 0.7" }).ToArray(), new[]
+		{
+			"wait 10", "show LR_Title", "click LR_ContinueButton OnClick", "wait 6", "click UIScreen_Loading OnClickScreen", "wait 1",
 			"click Scene_Forest GoToDevMenu", "wait 1", "click UIScreen_DevMenu ResetGameData", "wait 1", "show DevMenuTopBar",
 		});
 		Assert.Contains("Forest_HardCurrencyLabel \"100\"", output);
 		// Unlock all shows on the map at once: all nine Forest nodes are unlocked.
 		Assert.Equal(9, output.Split('\n').Count(l => l.StartsWith("    L_S1F") && l.EndsWith("_Unlocked")));
 		Assert.DoesNotContain("Popup_Dialog", output);
+		// With dialogs off, S1F1 lets the player shoot from the start, and tapping wins it.
+		Assert.Contains("LR_Title \"Victory!\"", output);
 		Assert.Contains("DevMenuHardCurrencyLabel \"0\"", output);
 		Assert.Equal(0, (int)Profile(data)["GameDataPlayer.HardCurrency"]);
 	}
