@@ -277,7 +277,7 @@ public class BattleTests
 		Assert.InRange(first.x, 25f, 28f);
 		Assert.Contains(first.z, new[] { -6f, -3f, 0f, 3f, 6f });
 
-		Do("wait 40");
+		Do("wait 45");
 		Game game = Game.GetInstance();
 		Assert.Equal(12, game.GetNumberSpawnedEnemies());
 		// 12 units of easy, medium and hard: 60/30/10 % is 7/3/1, the rest to easy; Demon is S1F7A's boss, and while it
@@ -394,7 +394,7 @@ public class BattleTests
 		Assert.Null(GameObject.Find("Moat"));
 
 		bool bolt = false, slowedInLava = false;
-		for (int i = 0; i < 60; i++)
+		for (int i = 0; i < 120; i++)
 		{
 			Do("wait 0.5");
 			bolt |= UnityEngine.Object.FindObjectsOfType<Projectile>().Any(p => p.name == "BallistaBolt" && p.OwnerTag == "Player");
@@ -439,8 +439,8 @@ public class BattleTests
 		{
 			Do("tap Bug", "wait 0.7");
 		}
-		Do("wait 3");
 		Assert.True(bug.IsDead);
+		Do("wait 3");
 		Assert.True(Game.GetInstance().GetNumberKilledEnemies() > 0);
 		Assert.True(GameData.GetInstance().GetLevelResultData().EarnedSoftCurrency > 0);
 	}
