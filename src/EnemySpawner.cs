@@ -260,7 +260,7 @@ public class EnemySpawner : MonoBehaviour
     /// </summary>
     public void ResumeSpawning()
     {
-        if (!m_isInitialised)
+        if (!m_isInitialised || m_state != EState.Paused)
             return;
 
         m_state = EState.Running;

@@ -101,7 +101,7 @@ public static class Program
 			case "drag":
 				return Drag(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
 			case "quit":
-				EngineHost.SendMessageToAll("OnApplicationQuit");
+				EngineHost.Quit();
 				s_quit = true;
 				return "quit";
 			default:

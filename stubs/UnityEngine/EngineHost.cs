@@ -198,6 +198,21 @@ namespace UnityEngine
 				PlayerPrefs.Save();
 		}
 
+		// The application quits as Unity does: OnApplicationQuit, then every object is disabled, then destroyed.
+		public static void Quit()
+		{
+			SendMessageToAll("OnApplicationQuit");
+			List<GameObject> roots = s_gameObjects.FindAll(g => !g.m_destroyed && !IsAsset(g) && g.transform.parent == null);
+			foreach (GameObject g in roots)
+			{
+				bool wasActive = g.activeInHierarchy;
+				g.m_destroying = true;
+				if (wasActive) PropagateActivation(g, false, true);
+			}
+			foreach (GameObject g in roots) DestroyNow(g, true);
+			PlayerPrefs.Save();
+		}
+
 		// The player leaves the app (the home key, or a browser or share sheet that opens) and comes back.
 		static bool s_isAway;
 		public static void LeaveApp()

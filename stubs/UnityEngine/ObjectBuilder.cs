@@ -508,6 +508,17 @@ namespace UnityEngine
 				if (s[0] == '#')
 				{
 					string name = s.Substring(1);
+					// "#name:Type" names which of that object's components is meant, as the inspector stores it.
+					int colon = name.IndexOf(':');
+					if (colon >= 0)
+					{
+						Type named = FindType(name.Substring(colon + 1), type);
+						if (named == null)
+							Warn(path, "no " + type.Name + " type " + name.Substring(colon + 1));
+						else
+							type = named;
+						name = name.Substring(0, colon);
+					}
 					if (setLater == null)
 					{
 						Warn(path, "a scene reference is not allowed here");

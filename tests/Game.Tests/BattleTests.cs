@@ -203,8 +203,10 @@ public class BattleTests
 	{
 		BootInProcess();
 		Do(IntoS1F1);
-		Do("wait 2", "click PauseButton OnClick", "wait 0.1");
+		Do("wait 2.5", "click PauseButton OnClick", "wait 0.1");
 		Game game = Game.GetInstance();
+		// After the opening dialogs one spawner loop runs: a bug at once and one 3 s later.
+		Assert.Equal(2, game.GetNumberSpawnedEnemies());
 		Assert.True(game.IsGamePaused());
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Contains("Popup_PauseMenu", GameSceneManager.GetInstance().m_StackPopUp);

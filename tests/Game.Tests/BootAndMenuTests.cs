@@ -87,7 +87,7 @@ public class BootAndMenuTests
 		string data = StartProcess.NewDataPath();
 		string output = Run(data, Boot, FirstPlayAsAnn, new[]
 		{
-			"click Scene_Forest GoToMainMenu", "wait 1", "click UIScreen_MainMenu ShowProfiles", "wait 1",
+			"click Forest_MenuButton OnClick", "wait 1", "click UIScreen_MainMenu ShowProfiles", "wait 1",
 			"click NewProfileEntry(Clone) OnClick", "wait 0.5", "set Popup_CreateNewProfile m_input Bob",
 			"click Popup_CreateNewProfilePositive OnClick", "wait 2", "click UIScreen_Loading OnClickScreen", "wait 1",
 			"show", "show Scene_Forest", "quit",
@@ -104,7 +104,7 @@ public class BootAndMenuTests
 			"click UIScreen_MainMenu ShowProfiles", "wait 1", "show ProfilesGrid",
 			"click Popup_Profiles SelectProfile ProfileEntry(Clone)[1]", "wait 2",
 			"click UIScreen_Loading OnClickScreen", "wait 1", "show", "show Scene_Forest",
-			"click Scene_Forest GoToMainMenu", "wait 1", "click UIScreen_MainMenu ShowProfiles", "wait 1",
+			"click Forest_MenuButton OnClick", "wait 1", "click UIScreen_MainMenu ShowProfiles", "wait 1",
 			"click ProfileEntry(Clone)/ProfileDelete OnClick", "wait 0.5", "show Popup_Simple",
 			"click Popup_SimplePositive OnClick", "wait 0.5", "show ProfilesGrid",
 			"click ProfilesBack OnClick", "wait 1", "show", "quit",
@@ -133,10 +133,12 @@ public class BootAndMenuTests
 		string data = StartProcess.NewDataPath();
 		Run(data, Boot, FirstPlayAsAnn, new[]
 		{
-			"click Scene_Forest GoToMainMenu", "wait 1", "click UIScreen_MainMenu OpenSettings", "wait 0.5",
+			"click Forest_SettingsButton OnClick", "wait 0.5",
 			"set Popup_Settings m_musicSlider 0.3", "click SettingsClose OnClick", "quit",
 		});
 		JObject before = Save(data, (string)Save(data, "save_main")["GameData.CurrentProfile.SaveFileName"]);
+		// Quitting from the map disables it, which saves where its camera stands.
+		Assert.Equal("[0.0,20.0,-8.0]", before["GameDataLevel.CameraPosition"].ToString(Newtonsoft.Json.Formatting.None));
 
 		string output = Run(data, Boot, new[]
 		{
@@ -230,7 +232,7 @@ public class BootAndMenuTests
 		string data = StartProcess.NewDataPath();
 		Run(data, Boot, FirstPlayAsAnn, new[]
 		{
-			"click Scene_Forest GoToMainMenu", "wait 1", "click UIScreen_MainMenu OpenSettings", "wait 0.5",
+			"click Forest_MenuButton OnClick", "wait 1", "click UIScreen_MainMenu OpenSettings", "wait 0.5",
 			"set Popup_Settings m_languagePopup Deutsch", "click SettingsClose OnClick", "quit",
 		});
 		string output = Run(data, Boot, new[]

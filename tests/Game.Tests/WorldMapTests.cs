@@ -113,17 +113,20 @@ public class WorldMapTests
 	{
 		string data = PlayerWith("Scene_Forest", new[] { "S1F1_2", "S1F2", "S2S1" }, new[] { "S1F1", "S1F1_2", "S1F7A" });
 		string output = StartProcess.Run(data, ToMap.Concat(new[] { "tap Gate_Swamp", "show Popup_Simple", "click Popup_Simple PressPositiveButton",
-			"wait 3", "click UIScreen_Loading OnClickScreen", "wait 2", "show", "show MapLevel_S1F1", "quit" }).ToArray());
+			"wait 3", "click UIScreen_Loading OnClickScreen", "wait 2", "show", "show MapLevel_S1F1", "click Swamp_SettingsButton OnClick", "wait 0.5", "show", "quit" }).ToArray());
 		Assert.Contains("Popup_SimpleMessage \"Travel to the Swamp?\"", output);
 		Assert.Contains("showing: Scene_Global, Scene_Swamp\n", output);
 		// The Forest's map went with its scene.
 		Assert.Contains("error: no active object named MapLevel_S1F1", output);
+		// The world's buttons reach its map script.
+		Assert.Contains("showing: Scene_Global, Scene_Swamp, Popup_Settings\n", output);
 		Assert.Equal("Scene_Swamp", (string)Save(data)["GameDataLevel.CurrentWorldID"]);
 
 		data = PlayerWith("Scene_Inferno", new[] { "S1F2", "S6I1" }, new[] { "S1F1", "S1F1_2" });
 		output = StartProcess.Run(data, ToMap.Concat(new[] { "tap Gate_NextRegion", "show Popup_Simple", "click Popup_Simple PressPositiveButton",
-			"wait 3", "show", "quit" }).ToArray());
+			"wait 3", "show", "click Inferno_MenuButton OnClick", "wait 1", "show", "quit" }).ToArray());
 		Assert.Contains("Popup_SimpleMessage \"This region opens in the next update.\"", output);
+		Assert.Contains("showing: Scene_Global, Scene_Inferno, UIScreen_MainMenu\n", output);
 		Assert.DoesNotContain("Popup_SimpleNegative", output);
 		Assert.Contains("showing: Scene_Global, Scene_Inferno\n", output);
 		Assert.Equal("Scene_Inferno", (string)Save(data)["GameDataLevel.CurrentWorldID"]);
