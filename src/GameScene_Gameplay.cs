@@ -398,6 +398,29 @@ public class GameScene_Gameplay : SGScene
         m_firstSpellTutorial.FinishTutorial();
     }
 
+    /// <summary>
+    /// Called when the mana refill is touched: once the feature is unlocked, mana that is not full
+    /// is filled for its price in hard currency, if the player has that much.
+    /// </summary>
+    public void OnManaRefillTouched()
+    {
+        GameData gameData = GameData.GetInstance();
+        GameDataPlayer playerData = gameData.GetPlayerData();
+        int cost = m_player.GetManaRefillCost();
+
+        if (!gameData.IsFeatureUnlocked("ManaRefill") || m_player.IsMaxMana() || playerData.GetCurrency(ECurrencyType.HardCurrency) < cost)
+        {
+            return;
+        }
+
+        playerData.AddCurrency(ECurrencyType.HardCurrency, -cost);
+        gameData.SaveGame();
+        m_player.RefillMana();
+
+        // Finish the tutorial that teaches it, if it is running
+        m_manaTutorial.FinishTutorial();
+    }
+
     #endregion // HUD_EVENTS
 
 

@@ -44,7 +44,7 @@ public class SGInterstitials : MonoBehaviour
 		
 		// load last daily cap date 
 		long temp = Convert.ToInt64(PlayerPrefs.GetString("SGInterstitials.LastDailyCapDate", DateTime.Today.ToBinary().ToString()));
-		// A missing key falls back to today, so the first run only resets the count when a later
+		// A missing key falls back to today and is written below, so the count resets when a later
 		// day begins.
 		m_lastDailyCapDate = DateTime.FromBinary(temp);
 		
@@ -57,7 +57,7 @@ public class SGInterstitials : MonoBehaviour
 		Debug.Log("[SGAdvertising:SGInterstitials] Watched interstitials last time: " + m_watchedInterstitials);
 
 		// resets daily cap if needed
-		if (DateTime.Today > m_lastDailyCapDate.Date)
+		if (DateTime.Today > m_lastDailyCapDate.Date || !PlayerPrefs.HasKey("SGInterstitials.LastDailyCapDate"))
 		{
 			PlayerPrefs.SetString("SGInterstitials.LastDailyCapDate", DateTime.Today.ToBinary().ToString());
 			PlayerPrefs.SetInt("SGInterstitials.WatchedInterstitials", 0);

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Spawned by GameScene_Gameplay when a spell slot is touched. The next tap on the field places
-/// the marker there and casts the slot's spell: mana is spent, the slot's cooldown starts, the
-/// spell prefab is spawned and shooting is enabled again. A tap on an ignored tag (the HUD's spell
-/// collider) does not cast.
+/// the marker there and casts the slot's spell if the mana still pays for it: mana is spent, the
+/// slot's cooldown starts and the spell prefab is spawned. Either way shooting is enabled again.
+/// A tap on an ignored tag (the HUD's spell collider) does not cast.
 /// </summary>
 public class SpellMarker : MonoBehaviour
 {
@@ -58,7 +58,17 @@ public class SpellMarker : MonoBehaviour
         // A spell cast on an enemy lands where it stands, not where the ray meets its collider.
         AIEnemy enemy = hit.transform.GetComponent<AIEnemy>();
         transform.position = enemy != null ? enemy.transform.position : hit.point;
-        Cast();
+
+        // Another marker's spell may have spent the mana since this slot was touched: then this one
+        // goes without casting.
+        if (Game.GetInstance().GetPlayer().CurrentMana >= m_spellSlot.SpellDef.ManaCost)
+        {
+            Cast();
+        }
+
+        Game.GetInstance().GetPlayer().SetShootingEnabled(true);
+        m_spellSlot = null;
+        PoolBoss.Despawn(transform);
     }
 
     /// <summary>
@@ -100,10 +110,6 @@ public class SpellMarker : MonoBehaviour
                 }
             }
         }
-
-        player.SetShootingEnabled(true);
-        m_spellSlot = null;
-        PoolBoss.Despawn(transform);
     }
 
     public UISpellSlot SpellSlot

@@ -17,10 +17,37 @@ public class UITopBar : MonoBehaviour
     [SerializeField]
     private UIButton[] m_buttons;
 
+    // The count in progress for each currency runs here and not on a tween, which can be cancelled
+    // before its last frame (the results cancel every tween when one of their counts ends).
+    private int[] m_countFrom = new int[2];
+    private int[] m_countTo = new int[2];
+    private float[] m_countTime = new float[2];
+    private float[] m_countDuration = new float[2];
+
     void OnEnable()
     {
         UpdateCurrency();
         UpdateExperience();
+    }
+
+    void Update()
+    {
+        for (int i = 0; i < m_countDuration.Length; i++)
+        {
+            if (m_countDuration[i] <= 0.0f)
+            {
+                continue;
+            }
+
+            m_countTime[i] = Mathf.Min(m_countTime[i] + Time.unscaledDeltaTime, m_countDuration[i]);
+            int amount = (int)Mathf.Lerp(m_countFrom[i], m_countTo[i], m_countTime[i] / m_countDuration[i]);
+            GetCurrencyLabel((ECurrencyType)i).text = amount.ToString();
+
+            if (m_countTime[i] >= m_countDuration[i])
+            {
+                m_countDuration[i] = 0.0f;
+            }
+        }
     }
 
     public void SetInteractable(bool isInteractable)
@@ -63,21 +90,13 @@ public class UITopBar : MonoBehaviour
 
     public void AnimateCurrency(ECurrencyType currencyType, int from, int to, float duration)
     {
-        UILabel label = GetCurrencyLabel(currencyType);
+        int i = (int)currencyType;
+        GetCurrencyLabel(currencyType).text = from.ToString();
 
-        LeanTween.cancel(label.gameObject);
-        label.text = from.ToString();
-
-        LeanTween.value(label.gameObject, from, to, duration)
-            .setIgnoreTimeScale(true)
-            .setOnUpdate((float val) =>
-            {
-                label.text = ((int)val).ToString();
-            })
-            .setOnComplete(() =>
-            {
-                label.text = to.ToString();
-            });
+        m_countFrom[i] = from;
+        m_countTo[i] = to;
+        m_countTime[i] = 0.0f;
+        m_countDuration[i] = duration;
     }
 
     public void UpdateExperience()
@@ -130,10 +149,8 @@ public class UITopBar : MonoBehaviour
 
     private void SetCurrency(ECurrencyType currencyType, int amount)
     {
-        UILabel label = GetCurrencyLabel(currencyType);
-
-        LeanTween.cancel(label.gameObject);
-        label.text = amount.ToString();
+        m_countDuration[(int)currencyType] = 0.0f;
+        GetCurrencyLabel(currencyType).text = amount.ToString();
     }
 
     private UILabel GetCurrencyLabel(ECurrencyType currencyType)

@@ -107,6 +107,8 @@ public class BattleTests
 		// S1F1: five bugs of 5 gold and 2 experience each.
 		Assert.Contains("      LR_KillsValue \"5\"", lines);
 		Assert.Contains("      LR_GoldValue \"25\"", lines);
+		// The results' top bar counts up to the gold in the save.
+		Assert.Contains("    LR_TopBarSoft \"25\"", lines);
 		Assert.Contains("      LR_ExpValue \"10\"", lines);
 		Assert.Equal("showing: Scene_Global, Scene_Forest", lines.Last(l => l.StartsWith("showing: ")));
 
@@ -340,7 +342,7 @@ public class BattleTests
 	public void ASpellSlotPlacesItsMarkerAndTheTouchCastsIt()
 	{
 		BootInProcess();
-		GiveSkills("spell_explosion1");
+		GiveSkills("spell_explosion1", "spell_lightingstrike1", "spell_tornado1");
 		Player.SetHealthBoost(1000);
 		Do("play S1F7A", "wait 5", "click UIScreen_Loading OnClickScreen", "wait 12");
 		Player player = Game.GetInstance().GetPlayer();
@@ -348,7 +350,8 @@ public class BattleTests
 		Assert.Equal("spell_explosion1", slot.SpellDef.ID);
 		Assert.Equal(25f, player.CurrentMana);
 
-		Do("click SpellSlot1 OnClick", "wait 0.1");
+		// Three slots touched with the mana of two (each spell 10): one tap casts the two that the mana pays for.
+		Do("click SpellSlot1 OnClick", "click SpellSlot2 OnClick", "click SpellSlot3 OnClick", "wait 0.1");
 		Assert.NotNull(GameObject.Find("ExplosionMarker"));
 		AIEnemy target = Enemies().First(e => e.name == "Bug");
 		Do("tap Bug", "wait 0.1");
@@ -358,14 +361,27 @@ public class BattleTests
 		Assert.True(target.IsDead);
 		Assert.True(Game.GetInstance().UsedSpell);
 		Assert.True(slot.IsCooldown());
-		Assert.InRange(player.CurrentMana, 15f, 15.2f);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<UISpellSlot>().Count(s => s.IsCooldown()));
+		Assert.InRange(player.CurrentMana, 5f, 5.2f);
 
 		Do("click SpellSlot1 OnClick", "wait 0.1");
 		Assert.Null(GameObject.Find("ExplosionMarker"));
 		Do("wait 3");
-		Assert.True(player.CurrentMana > 15.5f);
+		Assert.True(player.CurrentMana > 5.5f);
+		// The refill opens at S1F3_2A and costs crystals (2 at level 1), which are saved; short of them it does nothing.
+		GameDataPlayer playerData = GameData.GetInstance().GetPlayerData();
+		playerData.AddCurrency(ECurrencyType.HardCurrency, 3);
+		Do("click ManaRefillButton OnClick");
+		Assert.True(player.CurrentMana < player.MaxMana);
+		GameData.GetInstance().GetLevelData().UnlockLevel("S1F3_2A", 1);
+		playerData.AddCurrency(ECurrencyType.HardCurrency, -2);
+		Do("click ManaRefillButton OnClick");
+		Assert.True(player.CurrentMana < player.MaxMana);
+		playerData.AddCurrency(ECurrencyType.HardCurrency, 2);
 		Do("click ManaRefillButton OnClick");
 		Assert.Equal(player.MaxMana, player.CurrentMana);
+		Assert.Equal(1, playerData.GetCurrency(ECurrencyType.HardCurrency));
+		Assert.Equal(1, (int)GameSave(Environment.GetEnvironmentVariable("GAME_DATA_PATH"))["GameDataPlayer.HardCurrency"]);
 		Do("wait 8", "click SpellSlot1 OnClick", "wait 0.1");
 		Assert.False(slot.IsCooldown());
 		Assert.NotNull(GameObject.Find("ExplosionMarker"));

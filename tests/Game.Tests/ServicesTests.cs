@@ -203,6 +203,16 @@ public class ServicesTests
 		Do("wait 6", "network carrier");
 		SGAdvertising.Interstitials.Load();
 		Assert.False(SGAdvertising.Interstitials.IsAvailable());
+
+		// A later day resets the count: the day that the first start kept is put one day back.
+		Do("quit");
+		long kept = long.Parse(PlayerPrefs.GetString("SGInterstitials.LastDailyCapDate"));
+		PlayerPrefs.SetString("SGInterstitials.LastDailyCapDate", DateTime.FromBinary(kept).AddDays(-1).ToBinary().ToString());
+		PlayerPrefs.Save();
+		Restart(path);
+		Do("wait 6", "network carrier");
+		SGAdvertising.Interstitials.Load();
+		Assert.True(SGAdvertising.Interstitials.IsAvailable());
 	}
 
 	[Fact]
