@@ -61,12 +61,13 @@ public class SpellMarker : MonoBehaviour
 
         // Another marker's spell may have spent the mana since this slot was touched: then this one
         // goes without casting.
-        if (Game.GetInstance().GetPlayer().CurrentMana >= m_spellSlot.SpellDef.ManaCost)
+        Player player = Game.GetInstance().GetPlayer();
+        if (player.CurrentMana >= m_spellSlot.SpellDef.ManaCost)
         {
             Cast();
         }
 
-        Game.GetInstance().GetPlayer().SetShootingEnabled(true);
+        player.SetShootingEnabled(true);
         m_spellSlot = null;
         PoolBoss.Despawn(transform);
     }
