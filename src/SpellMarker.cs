@@ -3,8 +3,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Spawned by GameScene_Gameplay when a spell slot is touched. The next tap on the field places
-/// the marker there and casts the slot's spell if the mana still pays for it: mana is spent, the
-/// slot's cooldown starts and the spell prefab is spawned. Either way shooting is enabled again.
+/// the marker there and casts the slot's spell if the mana still pays for it and the slot is not
+/// cooling down: mana is spent, the slot's cooldown starts and the spell prefab is spawned. Either
+/// way shooting is enabled again.
 /// A tap on an ignored tag (the HUD's spell collider) does not cast.
 /// </summary>
 public class SpellMarker : MonoBehaviour
@@ -59,10 +60,10 @@ public class SpellMarker : MonoBehaviour
         AIEnemy enemy = hit.transform.GetComponent<AIEnemy>();
         transform.position = enemy != null ? enemy.transform.position : hit.point;
 
-        // Another marker's spell may have spent the mana since this slot was touched: then this one
-        // goes without casting.
+        // Another marker's spell may have spent the mana, or cast this slot's spell and started its
+        // cooldown, since this slot was touched: then this one goes without casting.
         Player player = Game.GetInstance().GetPlayer();
-        if (player.CurrentMana >= m_spellSlot.SpellDef.ManaCost)
+        if (!m_spellSlot.IsCooldown() && player.CurrentMana >= m_spellSlot.SpellDef.ManaCost)
         {
             Cast();
         }

@@ -386,11 +386,14 @@ public class BattleTests
 		Assert.False(slot.IsCooldown());
 		Assert.NotNull(GameObject.Find("ExplosionMarker"));
 
-		// Cast on the tall boss, the spell lands where it stands and hurts it.
+		// Cast on the tall boss, the spell lands where it stands and hurts it; the same slot touched again casts once, as its
+		// cooldown starts with the first.
+		Do("click SpellSlot1 OnClick", "wait 0.1");
 		AIEnemy demon = Enemies().Single(e => e.IsBoss());
 		float health = demon.CurrentHealth;
 		Do("tap Demon", "wait 0.1");
 		Assert.Equal(health - 20f, demon.CurrentHealth, 1);
+		Assert.InRange(player.CurrentMana, player.MaxMana - 10f, player.MaxMana - 9.8f);
 	}
 
 	// Issue 10, job 4: mines are laid and blow up under enemies, the lava dyke slows and burns, the ballista shoots, and the
