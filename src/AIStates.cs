@@ -119,7 +119,7 @@ public class AIStateAttackRange : AIStateAttack
         //Launch projectile
 		Vector3 projectileOrigin = unit.ProjectileOrigin.transform.position;
 
-        Transform projectileResult = PoolBoss.SpawnInPool(unit.ProjectilePrefab.transform, projectileOrigin, new Quaternion());
+        Transform projectileResult = PoolBoss.SpawnInPool(unit.ProjectilePrefab.transform, projectileOrigin, Quaternion.identity);
         // Ranged projectiles always fly toward negative x, where the castle side is, regardless of
         // the unit's facing.
         projectileResult.transform.LookAt(projectileOrigin + Vector3.left);
@@ -244,7 +244,7 @@ public class AIStateHeal : AIStateAttack
 
                 if (spawnNewFX)
                 {
-                    Transform fx = PoolBoss.SpawnInPool(healingParticlePrefab.transform, target.transform.position, new Quaternion());
+                    Transform fx = PoolBoss.SpawnInPool(healingParticlePrefab.transform, target.transform.position, Quaternion.identity);
                     fx.parent = target.transform;
 					fx.gameObject.SetActive(true);
                 }
@@ -334,7 +334,7 @@ public class AIStateSummon : AIStateAttack
 
         Vector3 projectileOrigin = unit.SpawnPosition.position;
 
-        Transform projectileResult = PoolBoss.SpawnInPool(unit.SummonUnit.transform, projectileOrigin, new Quaternion());
+        Transform projectileResult = PoolBoss.SpawnInPool(unit.SummonUnit.transform, projectileOrigin, Quaternion.identity);
         // Summoned units face negative x, the same direction units walk.
         projectileResult.transform.LookAt(projectileResult.position + Vector3.left);
 

@@ -129,7 +129,7 @@ public class AITowerBallista : MonoBehaviour
 
         enemyDir.Normalize();
 
-        Transform projectileResult = PoolBoss.SpawnInPool(m_projectile.transform, rayOrigin, new Quaternion());
+        Transform projectileResult = PoolBoss.SpawnInPool(m_projectile.transform, rayOrigin, Quaternion.identity);
         projectileResult.transform.LookAt(rayOrigin + enemyDir);
 
         Projectile handler = projectileResult.GetComponent<Projectile>();

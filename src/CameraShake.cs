@@ -19,7 +19,8 @@ public class CameraShake : MonoBehaviour
         // Loops an easeShake swing of m_degrees for the duration of each cycle.
         LTDescr shakeTween =  LeanTween.rotateAroundLocal(m_camera.gameObject, Vector3.right, m_degrees, m_duration).setEase(LeanTweenType.easeShake).setLoopClamp();
         // Lowers the looping tween's target angle from m_degrees to 0 with easeOutQuad, so the
-        // shake dies away instead of stopping abruptly.
-        LeanTween.value(gameObject, m_degrees, 0.0f, m_settleDownDuration).setOnUpdate((float val) => { shakeTween.setTo(Vector3.right * val); }).setEase(LeanTweenType.easeOutQuad);
+        // shake dies away instead of stopping abruptly; once settled the looping tween is cancelled.
+        LeanTween.value(gameObject, m_degrees, 0.0f, m_settleDownDuration).setOnUpdate((float val) => { shakeTween.setTo(Vector3.right * val); }).setEase(LeanTweenType.easeOutQuad)
+            .setOnComplete(() => LeanTween.cancel(m_camera.gameObject, shakeTween.id));
     }
 }

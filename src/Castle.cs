@@ -139,14 +139,14 @@ public class Castle : MonoBehaviour
 
         if(isDefended)
         {
-            PoolBoss.SpawnInPool(m_deflectionEffectPrefab.transform, _damageLocation, default(Quaternion));
+            PoolBoss.SpawnInPool(m_deflectionEffectPrefab.transform, _damageLocation, Quaternion.identity);
             // A defended hit shows the deflection effect only, with no wall damage, sound or phase
             // change.
             return;
         }
         else
         {
-            PoolBoss.SpawnInPool(m_currentCastleLevel.GetImpactEffectHit().transform, _damageLocation, default(Quaternion));
+            PoolBoss.SpawnInPool(m_currentCastleLevel.GetImpactEffectHit().transform, _damageLocation, Quaternion.identity);
         }
 
         m_currentCastleLevel.ApplyDamage(damage,damageLocation);
@@ -159,13 +159,13 @@ public class Castle : MonoBehaviour
         {
             MasterAudio.PlaySound(m_currentCastleLevel.GetImpactSoundMedium());
             ++m_soundIndex;
-            m_cameraClassicShake.ShakeCamera();
+            (m_cameraClassicShake != null ? m_cameraClassicShake : m_cameraTPSShake).ShakeCamera();
         }
         else if(currentHealth <= 0 && m_soundIndex == 3)
         {
             MasterAudio.PlaySound(m_currentCastleLevel.GetImpactSoundDestroyed());
             ++m_soundIndex;
-            m_cameraClassicShake.ShakeCamera();
+            (m_cameraClassicShake != null ? m_cameraClassicShake : m_cameraTPSShake).ShakeCamera();
         }
         else
         {

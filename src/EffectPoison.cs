@@ -46,12 +46,11 @@ public class EffectPoison : Effect {
 			m_speedReduced = true;
 		}
 
+		m_intervalTime += Time.deltaTime;
 		if ( m_intervalTime >= m_interval ) {
 			m_enemy.ApplyDamage( m_damage, false );
 			// Subtracting rather than zeroing keeps the extra time, so ticks don't drift later.
 			m_intervalTime -= m_interval;
-		} else {
-			m_intervalTime += Time.deltaTime;
 		}
 	}
 

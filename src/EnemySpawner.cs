@@ -276,6 +276,7 @@ public class EnemySpawner : MonoBehaviour
     {
         m_firstSpawn = true;
         m_isInitialised = false;
+        Array.Clear(m_numberSpawnedUnits, 0, m_numberSpawnedUnits.Length);
 
         m_prefabsToChoose.Clear();
 
@@ -391,7 +392,7 @@ public class EnemySpawner : MonoBehaviour
 
     private AIEnemy CreateEnemyInstance(GameObject prefab, Vector3 location)
     {
-        Transform instance = PoolBoss.SpawnInPool(prefab.transform, location, new Quaternion());
+        Transform instance = PoolBoss.SpawnInPool(prefab.transform, location, Quaternion.identity);
         // Every enemy, boss included, faces world left after spawning.
         instance.transform.LookAt(instance.position + Vector3.left);
         // The callback is invoked without a null check, so SetEnemySpawnedCallback has to be

@@ -23,6 +23,7 @@ public class LavaDyke : MonoBehaviour
     #region Trap_Methods
     void Update()
     {
+        m_currentTime += Time.deltaTime;
         if (m_currentTime >= m_damageTime)
         {
             // Dead enemies are collected first and removed afterwards, because removing inside
@@ -45,8 +46,6 @@ public class LavaDyke : MonoBehaviour
             // with frame length.
             m_currentTime -= m_damageTime;
         }
-        else
-            m_currentTime += Time.deltaTime;
     }
     #endregion
 
@@ -57,9 +56,8 @@ public class LavaDyke : MonoBehaviour
 
         if (enemy != null)
         {
-            // The reduction is recomputed from the current speed on exit. Entry and exit only
-            // cancel if Speed is unchanged in between. For example, 30% of 10 removes 3, but on
-            // exit 30% of 7 adds back only 2.1.
+            // Speed is the enemy's base speed, which the reduction leaves alone, so the exit gives
+            // back what the entry took: 30% of 10 removes 3 and returns 3.
             float speedReduction = (m_speedReductionPct * enemy.Speed) / 100f;
 
             enemy.ReduceSpeed(speedReduction);

@@ -85,7 +85,7 @@ public class MineSpawner : MonoBehaviour
     public void StopSpawning()
     {
         m_enabled = false;
-        StopCoroutine(UpdateCoroutine());
+        StopAllCoroutines();
     }
 
     void SpawnWithinGrid()
@@ -119,14 +119,14 @@ public class MineSpawner : MonoBehaviour
         Vector3 pos = new Vector3(x, 0, z);
         
         // Mines are placed at height 0 in world space.
-        Transform trans = PoolBoss.SpawnInPool(m_minePrefab.transform, pos, default(Quaternion));
+        Transform trans = PoolBoss.SpawnInPool(m_minePrefab.transform, pos, Quaternion.identity);
     }
 
     void SpawnWithinBoxCollider()
     {
         Vector3 pos = GetPointInCollider(collider as BoxCollider, Random.Range(1.5f, 2.0f));
         
-        PoolBoss.SpawnInPool(m_minePrefab.transform, pos, default(Quaternion));
+        PoolBoss.SpawnInPool(m_minePrefab.transform, pos, Quaternion.identity);
     }
 
     /// <summary>

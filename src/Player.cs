@@ -88,14 +88,11 @@ public class Player : MonoBehaviour
 
         // Leftover time is carried over instead of being zeroed, so regeneration keeps an even
         // rate when frames overshoot the interval.
+        m_manaRegenTimeState += Time.deltaTime;
         if (m_manaRegenTimeState >= m_manaRegenTime)
         {
             RegenerateMana();
             m_manaRegenTimeState -= m_manaRegenTime;
-        }
-        else
-        {
-            m_manaRegenTimeState += Time.deltaTime;
         }
     }
 
@@ -140,16 +137,15 @@ public class Player : MonoBehaviour
     {
         if (m_currentMana < m_maxMana)
         {
-            // Adds a fixed amount while below the maximum, so the last tick can push mana slightly
-            // above m_maxMana.
-            m_currentMana += m_manaRegenAmount;
+            // Adds a fixed amount while below the maximum; the last tick stops at m_maxMana.
+            m_currentMana = Mathf.Min(m_currentMana + m_manaRegenAmount, m_maxMana);
         }
     }
 
     public void RefillMana()
     {
         m_currentMana = m_maxMana;
-        PoolBoss.SpawnInPool(m_manaRegenEffect.transform, m_manaRegenLocation.position, new Quaternion());
+        PoolBoss.SpawnInPool(m_manaRegenEffect.transform, m_manaRegenLocation.position, Quaternion.identity);
     }
     
     public int GetManaRefillCost()
@@ -356,8 +352,7 @@ public class Player : MonoBehaviour
     /// <returns></returns>
     public bool IsMaxMana()
     {
-        // Exact float comparison only holds after a refill or Awake sets mana equal to the
-        // maximum.
+        // Regeneration, a refill and Awake all stop mana exactly at the maximum.
         return m_currentMana == m_maxMana;
     }
 

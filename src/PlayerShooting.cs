@@ -88,8 +88,8 @@ public class PlayerShooting : MonoBehaviour
 
     private void Start()
     {
-        // Without game data or an equipped weapon no weapon object is created, so a later shot
-        // would fail on the missing weapon.
+        // Without game data or an equipped weapon no weapon object is created, and Update then
+        // fires no shot.
         if (PlayerInventory == null)
         {
             return;
@@ -104,8 +104,7 @@ public class PlayerShooting : MonoBehaviour
         m_weaponObj = Instantiate(m_weaponDef.WeaponPrefab) as GameObject;
         m_weaponObj.transform.parent = m_weaponAttachment;
         m_weaponObj.transform.localPosition = Vector3.zero;
-        // An all-zero quaternion rather than the identity.
-        m_weaponObj.transform.localRotation = new Quaternion(0.0f, 0.0f, 0.0f, 0.0f);
+        m_weaponObj.transform.localRotation = Quaternion.identity;
         m_weaponObj.transform.localScale = Vector3.one;
 
         float animSpeed = m_player.AttackSpeed;
@@ -117,9 +116,9 @@ public class PlayerShooting : MonoBehaviour
 
     private void Update()
     {
-        // A tap is ignored while the previous shot is still animating or running, or while a popup
-        // is open.
-        if (m_animation.IsPlaying("Shooting") || UIActions.GetInstance().IsAnyPopUpActive() || m_isCurrentlyShooting)
+        // A tap is ignored while the previous shot is still animating or running, while a popup
+        // is open, or when Start made no weapon to shoot with.
+        if (m_animation.IsPlaying("Shooting") || UIActions.GetInstance().IsAnyPopUpActive() || m_isCurrentlyShooting || m_weaponObj == null)
         {
             return;
         }
@@ -221,7 +220,7 @@ public class PlayerShooting : MonoBehaviour
                 Vector3 arrowDirection = targetPosition - arrowOrigin;
                 arrowDirection.Normalize();
 
-                Transform shootProjectile = PoolBoss.SpawnInPool(m_projectile.transform, arrowOrigin, new Quaternion());
+                Transform shootProjectile = PoolBoss.SpawnInPool(m_projectile.transform, arrowOrigin, Quaternion.identity);
                 MasterAudio.PlaySound("bow_release_arrow");
                 shootProjectile.transform.LookAt(arrowOrigin + arrowDirection);
                 Projectile projectileScript = shootProjectile.GetComponent<Projectile>();

@@ -112,7 +112,7 @@ public class Projectile : SGSProjectile
                                     continue;
                             }
                             
-                            GameObject effectObj = PoolBoss.SpawnInPool(effect.transform, enemy.gameObject.transform.position, default(Quaternion)).gameObject;
+                            GameObject effectObj = PoolBoss.SpawnInPool(effect.transform, enemy.gameObject.transform.position, Quaternion.identity).gameObject;
                             Effect boostEffect = effectObj.GetComponent<Effect>();;
                             boostEffect.Enemy = enemy;
                         }   

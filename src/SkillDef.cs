@@ -112,7 +112,7 @@ public class SkillDef : BaseScriptableObject {
                 if ((level - 2) < m_upgrades.Count)
                     return m_upgrades[level - 2].Value;
                 else
-                    return m_upgrades[m_upgrades.Count - 2].Value;
+                    return m_upgrades[m_upgrades.Count - 1].Value;
             }
         }
 

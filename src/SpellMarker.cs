@@ -93,7 +93,7 @@ public class SpellMarker : MonoBehaviour
 
         if (spellDef.ParticlePrefab != null)
         {
-            Transform spell = PoolBoss.SpawnInPool(spellDef.ParticlePrefab.transform, position, default(Quaternion));
+            Transform spell = PoolBoss.SpawnInPool(spellDef.ParticlePrefab.transform, position, Quaternion.identity);
             movable = spell.GetComponent<SpellMovable>();
         }
 

@@ -72,7 +72,7 @@ public class SpellMovable : MonoBehaviour
             return;
         }
 
-        Transform effectObj = PoolBoss.SpawnInPool(effect.transform, enemy.transform.position, default(Quaternion));
+        Transform effectObj = PoolBoss.SpawnInPool(effect.transform, enemy.transform.position, Quaternion.identity);
         Effect effectScript = effectObj.GetComponent<Effect>();
         if (effectScript != null)
         {

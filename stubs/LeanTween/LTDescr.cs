@@ -24,6 +24,9 @@ public class LTDescr
     internal Action<float> onUpdate;
     internal Action onComplete;
 
+    // Tells this tween from the others on its object, for cancel.
+    public int id;
+
     public LTDescr setEase(LeanTweenType easeType) { ease = easeType; return this; }
 
     // Loops for ever, starting each cycle again from the beginning.

@@ -7,6 +7,7 @@ public static class LeanTween
 {
     private static readonly List<LTDescr> s_tweens = new List<LTDescr>();
     private static bool s_hooked;
+    private static int s_lastId;
 
     public static LTDescr value(GameObject gameObject, float from, float to, float time)
     {
@@ -40,6 +41,15 @@ public static class LeanTween
         s_tweens.RemoveAll(d => d.done);
     }
 
+    public static void cancel(GameObject gameObject, int id)
+    {
+        foreach (LTDescr d in s_tweens)
+        {
+            if (ReferenceEquals(d.obj, gameObject) && d.id == id) d.done = true;
+        }
+        s_tweens.RemoveAll(d => d.done);
+    }
+
     public static void cancelAll()
     {
         foreach (LTDescr d in s_tweens) d.done = true;
@@ -49,7 +59,7 @@ public static class LeanTween
     private static LTDescr Add(LTDescr.Kind kind, GameObject gameObject, float time)
     {
         Hook();
-        LTDescr d = new LTDescr { kind = kind, obj = gameObject, time = time };
+        LTDescr d = new LTDescr { kind = kind, obj = gameObject, time = time, id = ++s_lastId };
         s_tweens.Add(d);
         return d;
     }

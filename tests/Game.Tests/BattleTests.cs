@@ -394,6 +394,10 @@ public class BattleTests
 		Do("tap Demon", "wait 0.1");
 		Assert.Equal(health - 20f, demon.CurrentHealth, 1);
 		Assert.InRange(player.CurrentMana, player.MaxMana - 10f, player.MaxMana - 9.8f);
+
+		// Regeneration (0.03 each 0.11 s) fills mana up to the maximum and no further.
+		Do("wait 40");
+		Assert.True(player.IsMaxMana());
 	}
 
 	// Issue 10, job 4: mines are laid and blow up under enemies, the lava dyke slows and burns, the ballista shoots, and the
@@ -506,6 +510,7 @@ public class BattleTests
 		Assert.Equal(frozen.Health - 5f, frozen.CurrentHealth);
 		Do("wait 2.5");
 		Assert.Equal(poisoned.Speed, poisoned.CurrentSpeed, 3);
-		Assert.InRange(poisoned.CurrentHealth, poisoned.Health - 4f, poisoned.Health - 3f);
+		// A tick each second of the four, none lost to the frames that tick.
+		Assert.Equal(poisoned.Health - 4f, poisoned.CurrentHealth);
 	}
 }
