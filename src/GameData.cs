@@ -414,9 +414,14 @@ public class GameData : MonoBehaviour
 			
 			if (m_profilesData.Count > 0)
 			{
-				// Falls back to the most recently played profile, or to none when the list is
-				// empty.
+				// Falls back to the most recently played profile, whose own save is loaded in place
+				// of the deleted player's; with none left, nothing is written for the deleted one.
 				m_currentProfile = m_profilesData[0];
+				LoadGameSave();
+			}
+			else
+			{
+				m_gameSaveFile = null;
 			}
 		}
 

@@ -16,8 +16,8 @@ public class GameDataInterventions
 	}
 
 	/// <summary>
-	/// Each call appends a fresh sequence per dialog definition to the existing list, so calling it
-	/// twice doubles every sequence.
+	/// Builds the list afresh, one sequence per dialog definition, so a Load after CreateDefault or a
+	/// second Load leaves no duplicates.
 	/// </summary>
 	public void Initialise()
 	{
@@ -25,9 +25,8 @@ public class GameDataInterventions
 		{
 			m_interventionSequences = new List<InterventionSequence>();
 		}
+		m_interventionSequences.Clear();
 
-		// Make sure not to Initialise more than once, otherwise we end up
-		// with several duplicate active interventions
 		UnityEngine.Object[] defs = UnityEngine.Resources.LoadAll("Dialogs", typeof(InterventionSequenceDef));
 		foreach (InterventionSequenceDef def in defs)
 		{
@@ -66,8 +65,6 @@ public class GameDataInterventions
 
 	public void Load( SGSaveFile saveFile )
 	{
-		// Load also initialises, so calling Load after CreateDefault or a second Load duplicates
-		// sequences.
 		Initialise();
 		m_interventionData = saveFile.ReadDictionary<string, bool>("GameDataInterventions.Data", m_interventionData);
 		Load();

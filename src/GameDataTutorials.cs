@@ -18,13 +18,14 @@ public class GameDataTutorials {
     }
 
     /// <summary>
-    /// Appends to the list, so calling this twice duplicates every sequence.
+    /// Builds the list afresh, so calling this twice duplicates no sequence.
     /// </summary>
     public void Initialise() {
         // If not initialized
         if( m_tutorialSequences == null ) {
             m_tutorialSequences = new List<TutorialSequence>();
         }
+        m_tutorialSequences.Clear();
 
         // Loads every TutorialSequenceDef under a "Tutorials" folder in Resources.
         UnityEngine.Object[] tutorialSeqs = Resources.LoadAll("Tutorials", typeof(TutorialSequenceDef));

@@ -200,6 +200,7 @@ public class GameScene_WorldMap : GameScene
         m_hud.SetActive(true);
         m_hudAnim.Play(m_hudAnimShow);
         m_isShowHUD = true;
+        m_isHideHUD = false;
     }
 
     public void HideHUD()

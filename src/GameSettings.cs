@@ -96,9 +96,12 @@ public class GameSettings
         GameDataSettings gameSettings = gameData.GetSettings();
         gameSettings.SFXVolume = volume;
         // Effects volume drives both Master Audio and NGUI UI sounds, so the two must be set
-        // together.
-        MasterAudio.MasterVolumeLevel = volume;
-        NGUITools.soundVolume = volume;
+        // together; while muted they stay at 0 until SetSfxMuted(false) applies the new level.
+        if (!gameSettings.IsSfxMuted)
+        {
+            MasterAudio.MasterVolumeLevel = volume;
+            NGUITools.soundVolume = volume;
+        }
         gameData.SaveSettings();
     }
 

@@ -59,6 +59,11 @@ public class InterventionManager : MonoBehaviour
             }
             if (CheckInterventionRequirements(sequence))
             {
+                // One sequence at a time: while another waits to show, this match starts nothing.
+                if (m_currentSequence != null)
+                {
+                    return true;
+                }
                 m_currentSequence = sequence;
                 // Only the first matching sequence is shown in each check.
                 StartCoroutine(DisplayIntervention(sequence.GetCurrentIntervention()));
@@ -74,7 +79,7 @@ public class InterventionManager : MonoBehaviour
         {
             return;
         }
-        if (!m_isEnabled)
+        if (!m_isEnabled || m_currentSequence != null)
         {
             return;
         }

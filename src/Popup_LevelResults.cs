@@ -372,9 +372,12 @@ public class Popup_LevelResults : Popup
         // After a rewarded video, neither Restart nor Continue shows an interstitial.
         m_isSeenInterstitial = true;
         GameData gameData = GameData.GetInstance();
-        m_playerData.AddCurrency(ECurrencyType.HardCurrency, (int)m_videoReward);
-        // The reward is saved here, before the confirmation popup is pressed.
-        // GiveVideoRewardCurrency only animates the top bar.
+        // A win's crystals are added and saved here, before the confirmation popup is pressed;
+        // GiveVideoRewardCurrency only animates the top bar. A loss's blessing is health, not crystals.
+        if (m_levelResult.GameSucceeded)
+        {
+            m_playerData.AddCurrency(ECurrencyType.HardCurrency, (int)m_videoReward);
+        }
         gameData.SaveGame();
     }
 

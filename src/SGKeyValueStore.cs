@@ -44,10 +44,16 @@ public class SGKeyValueStore
 			bf.Binder = new SaveDataBinder();
 			FileStream fileToLoad = File.Open(Application.persistentDataPath + "/" + m_fileName, FileMode.Open);
 			
-			// The whole table is replaced, dropping any keys set before loading.
-			m_data = (Hashtable)bf.Deserialize(fileToLoad);
-			
-			fileToLoad.Close();
+			// The whole table is replaced, dropping any keys set before loading; the file is closed
+			// even when it cannot be read.
+			try
+			{
+				m_data = (Hashtable)bf.Deserialize(fileToLoad);
+			}
+			finally
+			{
+				fileToLoad.Close();
+			}
 		}
 	}
 	

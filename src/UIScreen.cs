@@ -62,10 +62,9 @@ public class UIScreen : SGScene
 	{
 		base.OnHide();
 
-		if (this.m_topBar != null)
+		if (this.m_topBar != null && UIScreen.s_topBar == this.m_topBar)
 		{
-            // Clears the shared top bar even when another screen has set it since; only screens
-            // owning a top bar do this.
+            // Clears the shared top bar only while it is still this screen's own.
             UIScreen.s_topBar = null;
 		}
 	}

@@ -56,6 +56,7 @@ public class UIScreenAnimation : MonoBehaviour
 			{
 				m_state = EState.Idle;
 				m_IsEndAnim = true;
+				m_IsPlaying = false;
 				
 				if(m_onFinished != null)
 				{
@@ -73,6 +74,7 @@ public class UIScreenAnimation : MonoBehaviour
 			{
 				m_state = EState.Idle;
 				m_IsEndAnim = true;
+				m_IsPlaying = false;
 				
 				if(m_onFinished != null)
 				{
@@ -184,6 +186,7 @@ public class UIScreenAnimation : MonoBehaviour
 	private void PlayAnimation(string clip)
 	{
 		m_IsEndAnim = false;
+		m_IsPlaying = true;
 		animation.Play(clip);
 	}
 }

@@ -26,8 +26,7 @@ public class UIScreen_Achievements : UIScreen
 
 		m_achievementsManager = SGAchievementsManager.Instance;
 
-		// With no manager the grid stays empty, but OnEnable still reads the manager for the
-		// counter.
+		// With no manager the grid and the counter stay empty.
 		if (m_achievementsManager == null)
 		{
 			return;
@@ -48,7 +47,7 @@ public class UIScreen_Achievements : UIScreen
 	{
 		base.OnEnable();
 
-		if (m_achievements == null)
+		if (m_achievementsManager == null)
 		{
 			return;
 		}

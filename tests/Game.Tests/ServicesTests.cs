@@ -290,9 +290,12 @@ public class ServicesTests
 		Supersonic.SetAdsAvailableForTests(true);
 		string offer = LoseLevel("click LR_RestartButton OnClick");
 		Assert.Contains("\"Watch a video for a blessing\"", offer);
+		int crystals = Currency(ECurrencyType.HardCurrency);
 		Do("click Popup_LevelResults WatchRewardedVideo", "wait 1", "click Popup_Simple PressPositiveButton", "wait 1");
 		Assert.DoesNotContain("LR_VideoAdButton", Do("show Popup_LevelResults"));
 		Assert.Contains("extra health in the next battle", Do("show Popup_Simple"));
+		// The blessing is health alone: no crystals.
+		Assert.Equal(crystals, Currency(ECurrencyType.HardCurrency));
 	}
 
 	// The loading screen waits for a touch; the player shoots no one and loses.
