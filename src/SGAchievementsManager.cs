@@ -140,10 +140,10 @@ public class SGAchievementsManager : MonoBehaviour
 	// returns the achievement at the provided index
 	public SGAchievement GetAchievement(int index)
 	{
-		if(index < m_achievementsDict.Count)
+		// The index reads the definitions array; a definition with an empty ID was skipped and has
+		// no achievement.
+		if(index < m_achievements.Length && m_achievementsDict.ContainsKey(m_achievements[index].GetID()))
 		{
-			// The index reads the definitions array while the bound checks the dictionary count;
-			// with skipped empty IDs the two differ in size.
 			return m_achievementsDict[m_achievements[index].GetID()];
 		}
 		else 

@@ -53,12 +53,16 @@ public class SGAdvertising : MonoBehaviour {
 	// awake
 	void Awake()
 	{
-		// A second instance keeps running Awake, so the ad agent is started once more and its
-		// components are cached anyway.
+		// A second instance (its scene loaded again) is destroyed, so the ad agent starts once.
 		if(s_instance == null)
 		{
 			s_instance = this;
 			DontDestroyOnLoad(this);
+		}
+		else
+		{
+			Destroy(gameObject);
+			return;
 		}
 		
 		m_rewardedVideos = GetComponent<SGRewardedVideo>();

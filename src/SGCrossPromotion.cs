@@ -176,9 +176,17 @@ public class SGCrossPromotion : MonoBehaviour {
 		{
 			Debug.Log("[SGAdvertising:SGCrossPromotion] Showing cross promotion advert.");
 			m_isInterstitialAvailable = false;
-			// The counter restarts at zero after a show, so with a frequency of 3 the next two
-			// attempts are refused and the third is allowed.
-			m_frequencyCount = 0;
+			// The show counts as the first attempt, so with a frequency of 3 the next two attempts
+			// are refused and the third is allowed.
+			m_frequencyCount = 1;
+			// Counted toward the daily cap as SGInterstitials counts its own, not on Wi-Fi with
+			// always-show.
+			if(Application.internetReachability != NetworkReachability.ReachableViaLocalAreaNetwork
+			   || !m_alwaysShowOnWiFi)
+			{
+				m_watchedInterstitials++;
+				PlayerPrefs.SetInt("SGCrossPromotion.WatchedInterstitials", m_watchedInterstitials);
+			}
 			return true;
 		}
 

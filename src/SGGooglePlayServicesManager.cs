@@ -33,6 +33,12 @@ public class SGGooglePlayServicesManager : MonoBehaviour
             s_instance = this;
             DontDestroyOnLoad(this);
         }
+        else
+        {
+            // A scene loaded again brings a copy; the persistent manager alone handles the events.
+            Destroy(gameObject);
+            return;
+        }
 
         // The key names are fixed strings; changing them loses stored sign-in state.
         m_hasLoggedIn = PlayerPrefs.GetInt("SGGooglePlayServicesManager.HasLoggenIn", 0) == 1;

@@ -40,7 +40,7 @@ public class SGInterstitials : MonoBehaviour
 		m_advertising = GetComponent<SGAdvertising>();
 		
 		// ad unit id
-		m_adUnitId = m_adUnitIdAndroid;
+		m_adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? m_adUnitIdIOS : m_adUnitIdAndroid;
 		
 		// load last daily cap date 
 		long temp = Convert.ToInt64(PlayerPrefs.GetString("SGInterstitials.LastDailyCapDate", DateTime.Today.ToBinary().ToString()));

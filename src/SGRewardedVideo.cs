@@ -19,7 +19,7 @@ public class SGRewardedVideo : MonoBehaviour
 	private void Awake()
 	{
 		m_advertising = GetComponent<SGAdvertising>();
-		m_adUnitId = m_adUnitIdAndroid;
+		m_adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? m_adUnitIdIOS : m_adUnitIdAndroid;
 	}
 	
 	

@@ -17,7 +17,7 @@ namespace RENNOTIA.Debugging
         {
             if( IsDebugBuild() )
             {
-                Log("(SGDebug) " + message);
+                UnityEngine.Debug.Log("(SGDebug) " + message);
             }
         }
 

@@ -9,8 +9,10 @@ namespace Fabric.Internal.Runtime
 		/// </summary>
 		public static void Log(string kit, string message)
 		{
-			AndroidJavaClass cls_Log = new AndroidJavaClass("android.util.Log");
-			cls_Log.CallStatic<int>("d", kit, message);
+			using (AndroidJavaClass cls_Log = new AndroidJavaClass("android.util.Log"))
+			{
+				cls_Log.CallStatic<int>("d", kit, message);
+			}
 		}
 	}
 }
