@@ -34,18 +34,19 @@ public static class LeanTween
 
     public static void cancel(GameObject gameObject)
     {
-        foreach (LTDescr d in s_tweens)
-        {
-            if (ReferenceEquals(d.obj, gameObject)) d.done = true;
-        }
-        s_tweens.RemoveAll(d => d.done);
+        Cancel(d => ReferenceEquals(d.obj, gameObject));
     }
 
     public static void cancel(GameObject gameObject, int id)
     {
+        Cancel(d => ReferenceEquals(d.obj, gameObject) && d.id == id);
+    }
+
+    private static void Cancel(Predicate<LTDescr> match)
+    {
         foreach (LTDescr d in s_tweens)
         {
-            if (ReferenceEquals(d.obj, gameObject) && d.id == id) d.done = true;
+            if (match(d)) d.done = true;
         }
         s_tweens.RemoveAll(d => d.done);
     }
