@@ -332,15 +332,15 @@ public class AIStateSummon : AIStateAttack
     {
         AIEnemySummoner unit = enemy as AIEnemySummoner;
 
-        Vector3 projectileOrigin = unit.SpawnPosition.position;
+        Vector3 spawnPosition = unit.SpawnPosition.position;
 
-        Transform projectileResult = PoolBoss.SpawnInPool(unit.SummonUnit.transform, projectileOrigin, Quaternion.identity);
+        Transform summonedUnit = PoolBoss.SpawnInPool(unit.SummonUnit.transform, spawnPosition, Quaternion.identity);
         // Summoned units face negative x, the same direction units walk.
-        projectileResult.transform.LookAt(projectileResult.position + Vector3.left);
+        summonedUnit.transform.LookAt(summonedUnit.position + Vector3.left);
 
         // Registers the summon with the game so it is tracked like spawned enemies, including by
         // tower targeting.
-        Game.GetInstance().OnEnemySummoned(projectileResult.gameObject);
+        Game.GetInstance().OnEnemySummoned(summonedUnit.gameObject);
 
         unit.PlaySpawnEffect();
     }

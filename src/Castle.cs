@@ -130,23 +130,23 @@ public class Castle : MonoBehaviour
         bool isDefended = false;
 		m_player.ApplyDamage(damage, out isDefended);
         
-        Vector3 _damageLocation;
+        Vector3 effectLocation;
         // Effects spawn at the castle's fixed damage point in X and Y, using only the Z depth of
         // the hit.
-        _damageLocation.x = m_damageLocation.position.x;
-        _damageLocation.y = m_damageLocation.position.y;
-        _damageLocation.z = damageLocation.z;
+        effectLocation.x = m_damageLocation.position.x;
+        effectLocation.y = m_damageLocation.position.y;
+        effectLocation.z = damageLocation.z;
 
         if(isDefended)
         {
-            PoolBoss.SpawnInPool(m_deflectionEffectPrefab.transform, _damageLocation, Quaternion.identity);
+            PoolBoss.SpawnInPool(m_deflectionEffectPrefab.transform, effectLocation, Quaternion.identity);
             // A defended hit shows the deflection effect only, with no wall damage, sound or phase
             // change.
             return;
         }
         else
         {
-            PoolBoss.SpawnInPool(m_currentCastleLevel.GetImpactEffectHit().transform, _damageLocation, Quaternion.identity);
+            PoolBoss.SpawnInPool(m_currentCastleLevel.GetImpactEffectHit().transform, effectLocation, Quaternion.identity);
         }
 
         m_currentCastleLevel.ApplyDamage(damage,damageLocation);

@@ -503,7 +503,7 @@ public class Game : MonoBehaviour
 
     public List<AIEnemy> GetClosestEnemies(Vector3 point, float distance)
     {
-        List<AIEnemy> enemy = new List<AIEnemy>();
+        List<AIEnemy> enemies = new List<AIEnemy>();
 
         for (int i = 0; i < m_enemies.Count; ++i)
         {
@@ -519,11 +519,11 @@ public class Game : MonoBehaviour
             // The range is inclusive. An object without an AIEnemy adds a null entry.
             if (Vector3.Distance(point, e.transform.position) <= distance)
             {
-                enemy.Add(e.GetComponent<AIEnemy>());
+                enemies.Add(e.GetComponent<AIEnemy>());
             }
         }
 
-        return enemy;
+        return enemies;
     }
 
     public bool IsGamePaused()

@@ -240,10 +240,10 @@ public class Player : MonoBehaviour
 
         if (playerData.HasSkill("skill_singleshot"))
         {
-            var penetrationKickInCondition = SkillSystem.GetSkillValue("skill_singleshot");
+            var singleShotKickInCondition = SkillSystem.GetSkillValue("skill_singleshot");
             var randomValue = Random.Range(0, BASE_CRITICAL_DAMAGE);
             
-            if (randomValue <= penetrationKickInCondition)
+            if (randomValue <= singleShotKickInCondition)
             {
                 return true;
             }

@@ -44,7 +44,7 @@ public class PlayerShooting : MonoBehaviour
     private Inventory m_inventory = null;
     private GameDataAssets m_assetsData = null;
     private Transform m_bodyManipulatorTransform = null;
-    private LayerMask m_attackableLayerMask;
+    private LayerMask m_attackableLayer;
     /// <summary>
     /// Cached once so each shot does not allocate a new wait object.
     /// </summary>
@@ -76,7 +76,7 @@ public class PlayerShooting : MonoBehaviour
         }
 
         // This holds a layer index, not a mask, so the raycast shifts it into a one-bit mask.
-        m_attackableLayerMask = LayerMask.NameToLayer(m_raycastLayer);
+        m_attackableLayer = LayerMask.NameToLayer(m_raycastLayer);
         m_isCurrentlyShooting = false;
     }
 
@@ -161,7 +161,7 @@ public class PlayerShooting : MonoBehaviour
         m_isCurrentlyShooting = true;
 
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, 1000f, 1 << m_attackableLayerMask))
+        if (Physics.Raycast(ray, out hit, 1000f, 1 << m_attackableLayer))
         {
             string hitTag = hit.transform.tag;
             for (int i = 0; i < m_ignoreTags.Length; ++i)
