@@ -37,9 +37,9 @@ public class MeshCombine : MonoBehaviour
             meshFilters[i].renderer.enabled = false;
         }
 
-        MeshFilter mesh        = GetComponent<MeshFilter>();
-        mesh.mesh              = new Mesh();
-        mesh.mesh.CombineMeshes(combineInstances);
+        MeshFilter meshFilter  = GetComponent<MeshFilter>();
+        meshFilter.mesh        = new Mesh();
+        meshFilter.mesh.CombineMeshes(combineInstances);
         // The material is taken from the second filter, so at least one child mesh is required.
         renderer.material      = meshFilters[1].renderer.sharedMaterial;
    }
