@@ -100,7 +100,7 @@ public class Game : MonoBehaviour
         // The scaled count is truncated. For example, 30 units at 1.25 comes to 37.5 and becomes
         // 37.
         m_spawner.TotalUnits = (int)(m_selectedLevelDef.TotalUnits * difficultyTotalUnitsMultiplier);
-        m_spawner.SpawnTime = m_selectedLevelDef.SpawnTime * timeSpawnMultiplier; ;
+        m_spawner.SpawnTime = m_selectedLevelDef.SpawnTime * timeSpawnMultiplier;
         m_spawner.SetEnemySpawnedCallback(OnEnemySpawned);
 
         // This kill target comes from the scaled total. OnEnemySummoned raises it by one for each
@@ -393,9 +393,7 @@ public class Game : MonoBehaviour
         GameData gameData                   = GameData.GetInstance();
         GameDataLevelResult result          = gameData.GetLevelResultData();
 
-        int reward = enemy.CurrencyReward;
-
-        result.EarnedSoftCurrency           += reward;
+        result.EarnedSoftCurrency           += enemy.CurrencyReward;
         result.EarnedExperience             += enemy.ExpReward;
 
         m_enemies.Remove(enemy.gameObject);

@@ -119,7 +119,7 @@ public class MineSpawner : MonoBehaviour
         Vector3 pos = new Vector3(x, 0, z);
         
         // Mines are placed at height 0 in world space.
-        Transform trans = PoolBoss.SpawnInPool(m_minePrefab.transform, pos, Quaternion.identity);
+        PoolBoss.SpawnInPool(m_minePrefab.transform, pos, Quaternion.identity);
     }
 
     void SpawnWithinBoxCollider()

@@ -52,8 +52,6 @@ public class Player : MonoBehaviour
         if (gameDataInstance == null)
             return;
 
-        var gameData = gameDataInstance.GetPlayerData();
-
         m_maxHealth = GetMaxHealth(BASE_HEALTH);
         m_maxMana = GetMaxMana(BASE_MANA);
 

@@ -113,7 +113,7 @@ public class Projectile : SGSProjectile
                             }
                             
                             GameObject effectObj = PoolBoss.SpawnInPool(effect.transform, enemy.gameObject.transform.position, Quaternion.identity).gameObject;
-                            Effect boostEffect = effectObj.GetComponent<Effect>();;
+                            Effect boostEffect = effectObj.GetComponent<Effect>();
                             boostEffect.Enemy = enemy;
                         }   
                     }

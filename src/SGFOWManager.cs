@@ -226,8 +226,8 @@ public class SGFOWManager : MonoBehaviour
         {
             for (int iz = -viewRadiusInTiles; iz <= viewRadiusInTiles; iz++)
             {
-                int testTileX = unitTileX + (int)ix;
-                int testTileZ = unitTileZ + (int)iz;
+                int testTileX = unitTileX + ix;
+                int testTileZ = unitTileZ + iz;
                 if (!IsValidTile(testTileX, testTileZ))
                     continue;
 

@@ -47,7 +47,7 @@ public class SGSUIFollowTarget : UIFollowTarget
 		}
 		else 
 		{
-			Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }
