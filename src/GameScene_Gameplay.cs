@@ -390,7 +390,7 @@ public class GameScene_Gameplay : SGScene
         m_player.SetShootingEnabled(false);
 
         // Create new marker with selected spell
-        Transform spellMarker = PoolBoss.SpawnInPool(spellSlot.SpellDef.SpellMarker.transform, new Vector3(0,0,0), Quaternion.identity);
+        Transform spellMarker = PoolBoss.SpawnInPool(spellSlot.SpellDef.SpellMarker.transform, Vector3.zero, Quaternion.identity);
         SpellMarker marker = spellMarker.GetComponent<SpellMarker>();
         marker.SpellSlot = spellSlot;
 

@@ -109,8 +109,8 @@ public class PlayerShooting : MonoBehaviour
 
         float animSpeed = m_player.AttackSpeed;
         // Body and bow clips share the attack speed so the draw and release stay in step.
-        m_animation["Shooting"].speed = animSpeed;
-        m_weaponObj.animation["Bow_Shooting"].speed = animSpeed;
+        m_animation[PlayerAnimations.ANIM_SHOOT].speed = animSpeed;
+        m_weaponObj.animation[PlayerAnimations.ANIM_WEAPON_SHOOT].speed = animSpeed;
     }
 
 
@@ -118,7 +118,7 @@ public class PlayerShooting : MonoBehaviour
     {
         // A tap is ignored while the previous shot is still animating or running, while a popup
         // is open, or when Start made no weapon to shoot with.
-        if (m_animation.IsPlaying("Shooting") || UIActions.GetInstance().IsAnyPopUpActive() || m_isCurrentlyShooting || m_weaponObj == null)
+        if (m_animation.IsPlaying(PlayerAnimations.ANIM_SHOOT) || UIActions.GetInstance().IsAnyPopUpActive() || m_isCurrentlyShooting || m_weaponObj == null)
         {
             return;
         }
@@ -176,7 +176,7 @@ public class PlayerShooting : MonoBehaviour
             }
 
             Vector3 hitPosition;
-            if (hit.transform.tag == "Enemy")
+            if (hit.transform.tag == ThreeDefenders.TAG.ENEMY)
             {
                 Transform hitTransform = hit.transform;
                 // Enemies are aimed at their capsule centre, not the surface point hit, so arrows
@@ -194,8 +194,8 @@ public class PlayerShooting : MonoBehaviour
             // The body turns toward the target before the animation and the arrows start.
             yield return m_waitForSeconds;
 
-            m_animation.Play("Shooting");
-            m_weaponObj.animation.Play("Bow_Shooting");
+            m_animation.Play(PlayerAnimations.ANIM_SHOOT);
+            m_weaponObj.animation.Play(PlayerAnimations.ANIM_WEAPON_SHOOT);
 
             Vector3 arrowOrigin = m_weaponAttachment.position;
             Vector3 targetPosition = new Vector3();
