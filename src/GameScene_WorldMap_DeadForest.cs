@@ -27,9 +27,9 @@ public class GameScene_WorldMap_DeadForest : GameScene_WorldMap
         {
             // Either branch of the second stage moves the camera to the saved position, keeping
             // the scene's own height.
-            Vector3 camera = levelData.GetCameraPosition();
-            camera.y = m_cameraPosition.y;
-            m_camera.transform.position = camera;
+            Vector3 resumePos = levelData.GetCameraPosition();
+            resumePos.y = m_cameraPosition.y;
+            m_camera.transform.position = resumePos;
         }
         // The gate opens once the first Inferno stage is unlocked.
         if ( levelData.IsLevelUnlocked( "S6I1" ) )

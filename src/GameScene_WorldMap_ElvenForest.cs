@@ -26,9 +26,9 @@ public class GameScene_WorldMap_ElvenForest : GameScene_WorldMap
         // height kept from this map.
         if ( levelData.IsLevelUnlocked( "S4EF2A" ) || levelData.IsLevelUnlocked( "S4EF2B" ) )
         {
-            Vector3 camera = levelData.GetCameraPosition();
-            camera.y = m_cameraPosition.y;
-            m_camera.transform.position = camera;
+            Vector3 resumePos = levelData.GetCameraPosition();
+            resumePos.y = m_cameraPosition.y;
+            m_camera.transform.position = resumePos;
         }
 
         // The gate opens once the first Dead Forest stage is unlocked.

@@ -19,9 +19,9 @@ public class GameScene_WorldMap_Inferno : GameScene_WorldMap
         // Inferno has no gate; only the camera is restored, keeping this map's own height.
         if ( levelData.IsLevelUnlocked( "S6I2" ) )
         {
-            Vector3 camera = levelData.GetCameraPosition();
-            camera.y = m_cameraPosition.y;
-            m_camera.transform.position = camera;
+            Vector3 resumePos = levelData.GetCameraPosition();
+            resumePos.y = m_cameraPosition.y;
+            m_camera.transform.position = resumePos;
         }
     }
 

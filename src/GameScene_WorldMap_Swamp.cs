@@ -28,9 +28,9 @@ public class GameScene_WorldMap_Swamp : GameScene_WorldMap
         // map's height.
         if ( levelData.IsLevelUnlocked( "S2S2" ) )
         {
-            Vector3 camera = levelData.GetCameraPosition();
-            camera.y = m_cameraPosition.y;
-            m_camera.transform.position = camera;
+            Vector3 resumePos = levelData.GetCameraPosition();
+            resumePos.y = m_cameraPosition.y;
+            m_camera.transform.position = resumePos;
         }
 
         // The gate opens once the first Elven Forest stage is unlocked.
