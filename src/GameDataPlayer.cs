@@ -365,7 +365,7 @@ public class GameDataPlayer {
     {
         GameDataAssets assets = GameData.GetInstance().GetAssetsData();
 
-        Dictionary< string, int > m_corrected_skillLevels = new Dictionary<string, int>();
+        Dictionary< string, int > correctedSkillLevels = new Dictionary<string, int>();
         foreach (KeyValuePair<string, int> level in m_skillLevels)
         {
             // Every saved skill ID must have an asset here, or skill is null and the next line
@@ -373,16 +373,16 @@ public class GameDataPlayer {
             SkillDef skill = assets.GetSkillAssetByID(level.Key);
             if ( level.Value > skill.MaxLevel )
             {
-                m_corrected_skillLevels.Add( level.Key, skill.MaxLevel );
+                correctedSkillLevels.Add( level.Key, skill.MaxLevel );
             }
             else
             {
-                m_corrected_skillLevels.Add( level.Key, level.Value );
+                correctedSkillLevels.Add( level.Key, level.Value );
             }
         }
 
         // Update into the actual object
-        foreach (KeyValuePair<string, int> level in m_corrected_skillLevels)
+        foreach (KeyValuePair<string, int> level in correctedSkillLevels)
         {
             m_skillLevels[ level.Key ] = level.Value;
         }    

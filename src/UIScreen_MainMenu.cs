@@ -41,7 +41,7 @@ public class UIScreen_MainMenu : UIScreen
 	/// Static so the profile popup can block the buttons from coming back while a profile is being
 	/// created.
 	/// </summary>
-	private static bool m_isCreatingProfile = false;
+	private static bool s_isCreatingProfile = false;
 
 	private OnHidden m_onButtonsHidden = null;
 
@@ -223,7 +223,7 @@ public class UIScreen_MainMenu : UIScreen
 	{
 		// While a profile is being created the buttons stay hidden. The popup's cancel path calls
 		// this again to show them.
-		if (m_isCreatingProfile)
+		if (s_isCreatingProfile)
 		{
 			return;
 		}
@@ -251,7 +251,7 @@ public class UIScreen_MainMenu : UIScreen
 
 	public static void SetIsCreatingProfile(bool isCreatingProfile)
 	{
-		m_isCreatingProfile = isCreatingProfile;
+		s_isCreatingProfile = isCreatingProfile;
 	}
 
 	/// <summary>
