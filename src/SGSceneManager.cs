@@ -279,11 +279,11 @@ public class SGSceneManager : SSSceneManager
 	public SGScene GetScreen(string sceneID)
 	{
 		// Finds screens by object name, so the object must be named like its screen ID.
-		GameObject obj = GameObject.Find(sceneID);
+		GameObject screenObject = GameObject.Find(sceneID);
 		
-		if(obj != null)
+		if(screenObject != null)
 		{
-			return obj.GetComponent<SGScene>();
+			return screenObject.GetComponent<SGScene>();
 		}
 
 		return null;

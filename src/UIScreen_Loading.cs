@@ -221,9 +221,9 @@ public class UIScreen_Loading : SGScene
 	/// Only stores the request. Nothing loads until the overlay is enabled and its fade-in
 	/// finishes.
 	/// </summary>
-	public static void LoadScene(string[] sceneID, Object data = null, SSCallBackDelegate onActive = null, SSCallBackDelegate onDeactive = null)
+	public static void LoadScene(string[] sceneIDs, Object data = null, SSCallBackDelegate onActive = null, SSCallBackDelegate onDeactive = null)
 	{
-		s_scenesToLoad = sceneID;
+		s_scenesToLoad = sceneIDs;
 		s_data = data;
 		s_onSceneActive = onActive;
 		s_onSceneDeactive = onDeactive;
