@@ -96,10 +96,9 @@ public class GameScene_WorldMap : GameScene
             m_topBar.SetInteractable(true);
         }
 
-        MapLevel[] mapLevels = m_mapLevels;
-        for (int i = 0; i < mapLevels.Length; ++i)
+        for (int i = 0; i < m_mapLevels.Length; ++i)
         {
-            mapLevels[i].UpdateState();
+            m_mapLevels[i].UpdateState();
         }
 
         // Each listener is removed in OnDisable with the same name, handler and flag. The two

@@ -56,9 +56,9 @@ public class GameScreens : Singleton< GameScreens > {
     }
 
     /// <summary>
-    /// Returns the shared instance held by the Singleton base, cast to this type.
+    /// Returns the shared instance held by the Singleton base.
     /// </summary>
     public static GameScreens GetInstance() {
-        return (GameScreens)mInstance;
+        return mInstance;
     }
 }

@@ -45,8 +45,6 @@ public class GateToNextRegion : MonoBehaviour
             return;
         }
 
-        GameData gameData = GameData.GetInstance();
-
         // A disabled gate shows a single-button notice instead of offering travel.
         if (m_isEnabled)
         {
@@ -63,8 +61,6 @@ public class GateToNextRegion : MonoBehaviour
 
     private void DisplayGoToNextRegionInfo()
     {
-        GameData gameData = GameData.GetInstance();
-
         Popup_Base.Title = SGLocalisation.GetLocalisedString("GATE_TO_NEXT_REGION_ENTER_TITLE");
         Popup_Base.Message = SGLocalisation.GetLocalisedString(m_messageEnterMap);
         Popup_Base.OnClickPositive = GoToNextMap;
