@@ -168,7 +168,7 @@ public class GameDataPlayer {
 
         if ( GameData.GetInstance().HasPremiumKey() )
         {
-            extra_reward += 20f;
+            extra_reward += GameData.PREMIUM_KEY_HARD_CURRENCY_BOOST;
         }
 
         if( extra_reward != 0f )
@@ -194,7 +194,7 @@ public class GameDataPlayer {
 
         if ( GameData.GetInstance().HasPremiumKey() )
         {
-            extra_reward += 20f;
+            extra_reward += GameData.PREMIUM_KEY_SOFT_CURRENCY_BOOST;
         }
 
         if( extra_reward != 0f )
@@ -220,7 +220,7 @@ public class GameDataPlayer {
 
         if ( GameData.GetInstance().HasPremiumKey() )
         {
-            extra_reward += 20f;
+            extra_reward += GameData.PREMIUM_KEY_XP_BOOST;
         }
 
         if( extra_reward != 0f )
