@@ -66,9 +66,9 @@ public class SGAchievementsManager : MonoBehaviour
 			}
 			else if(m_achievements[i].GetAchievementType() == SGAchievementDefinition.AchievementType.Timed)
 			{
-				SGAchievementTimed counter = new SGAchievementTimed(m_achievements[i]);
-				m_achievementsDict.Add(m_achievements[i].GetID(), counter);
-				m_achievementsPlatformDict.Add(m_achievements[i].GetGoogleID(), counter);
+				SGAchievementTimed timed = new SGAchievementTimed(m_achievements[i]);
+				m_achievementsDict.Add(m_achievements[i].GetID(), timed);
+				m_achievementsPlatformDict.Add(m_achievements[i].GetGoogleID(), timed);
 			}
 		}
 	}
