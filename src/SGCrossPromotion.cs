@@ -64,10 +64,10 @@ public class SGCrossPromotion : MonoBehaviour {
 		m_advertising = GetComponent<SGAdvertising>();
 
 		// load last daily cap date 
-		long temp = Convert.ToInt64(PlayerPrefs.GetString("SGCrossPromotion.LastDailyCapDate", DateTime.Today.ToBinary().ToString()));
+		long lastDailyCapDateBinary = Convert.ToInt64(PlayerPrefs.GetString("SGCrossPromotion.LastDailyCapDate", DateTime.Today.ToBinary().ToString()));
 		// When the key is missing, the default string encodes today, so a first run starts with
 		// today as the cap date.
-		m_lastDailyCapDate = DateTime.FromBinary(temp);
+		m_lastDailyCapDate = DateTime.FromBinary(lastDailyCapDateBinary);
 		
 		// load watched interstitials
 		m_watchedInterstitials = PlayerPrefs.GetInt("SGCrossPromotion.WatchedInterstitials", 0);

@@ -43,10 +43,10 @@ public class SGInterstitials : MonoBehaviour
 		m_adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? m_adUnitIdIOS : m_adUnitIdAndroid;
 		
 		// load last daily cap date 
-		long temp = Convert.ToInt64(PlayerPrefs.GetString("SGInterstitials.LastDailyCapDate", DateTime.Today.ToBinary().ToString()));
+		long lastDailyCapDateBinary = Convert.ToInt64(PlayerPrefs.GetString("SGInterstitials.LastDailyCapDate", DateTime.Today.ToBinary().ToString()));
 		// A missing key falls back to today and is written below, so the count resets when a later
 		// day begins.
-		m_lastDailyCapDate = DateTime.FromBinary(temp);
+		m_lastDailyCapDate = DateTime.FromBinary(lastDailyCapDateBinary);
 		
 		// load watched interstitials
 		m_watchedInterstitials = PlayerPrefs.GetInt("SGInterstitials.WatchedInterstitials", 0);
